@@ -1,0 +1,14 @@
+using System;
+public class AddComboEventArgs :  EventArgs
+{
+	private int amount;
+	
+	public AddComboEventArgs(int a)
+	{
+		amount = a;
+	}
+	
+	public int Amount{
+		get{ return amount;}
+	}
+}

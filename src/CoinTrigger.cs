@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class CoinTrigger : MonoBehaviour 
+{
+	private int playerLayer;
+
+	private void Awake()
+	{
+		playerLayer = LayerMask.NameToLayer("Player");
+	}
+
+	void OnTriggerEnter(Collider col)
+	{
+		if (col.gameObject.layer == playerLayer)
+		{
+			EventManager.OnTakeCoin(gameObject);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PlayerAnimal : Player
+{
+    public PlayerAnimal()
+    {
+    } 
+}

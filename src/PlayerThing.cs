@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PlayerThing : Player
+{
+    public PlayerThing()
+    {
+    }
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class UICoinsx2 : MonoBehaviour {
+	
+	
+	public UICoinsx2() {
+	}
+	
+	private void Awake()
+	{
+		EventManager.EndRace += endRaceHandler;
+	}
+	
+	private void OnEnable()
+	{
+		EventManager.DoubleScoreCoins += doubleScoreCoinsHandler;
+        
+        if( Database.LoadNoAds() )
+        {
+            this.gameObject.SetActive(false);
+        }
+	}
+	
+	private void OnDisable()
+	{
+		EventManager.DoubleScoreCoins -= doubleScoreCoinsHandler;
+	}
+	
+	private void OnClick()
+	{
+		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
+			AdsManager.ShowIncentiviced("double-coins");	
+		else
+			EventManager.OnDoubleScoreCoins();
+	}
+	
+	private void doubleScoreCoinsHandler(object sender, System.EventArgs e)	{
+		this.gameObject.SetActive(false);
+	}
+	
+	private void endRaceHandler(object sender, System.EventArgs e) {
+		this.gameObject.SetActive(true);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UIEndRace : MonoBehaviour
+{
+	void OnClick()
+	{
+		EventManager.OnEndRace();
+		
+		UIManager.Instance.OpenPanelSelect();
+	}
+}

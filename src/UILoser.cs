@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UILoser : MonoBehaviour
+{
+	void OnClick()
+	{
+		EventManager.OnDeadEnd();
+	}
+}

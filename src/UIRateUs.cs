@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIRateUs : MonoBehaviour {
+
+	private void OnClick(){
+		UniRate.Instance.RateIfNetworkAvailable();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIRestore : MonoBehaviour {
+
+	private void OnClick(){
+		AlleTro.Bridge.restorePurchases();
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class UISelectRight : MonoBehaviour {
+
+	private UISprite sp;
+	
+	private void OnEnable(){
+		sp = transform.GetComponent<UISprite>();
+		EventManager.FocusPlayer += focusPlayerHandler;
+	}
+	
+	private void OnDisable(){
+		EventManager.FocusPlayer -= focusPlayerHandler;
+	}
+	
+	private void focusPlayerHandler(object sender, FocusPlayerEventArgs e){
+		sp.enabled = e.FocusedPlayer == CoreConfig.Instance.players.Count - 1 ? false : true;
+	}
+	
+	private void OnClick(){
+		EventManager.OnSelectionInputKey(InputAction.Right);	
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class WheelGameplay : MonoBehaviour
+{
+    public Rigidbody characterRigidbody;
+    private Vector3 right = Vector3.right;
+
+    public WheelGameplay()
+    {
+    }
+    private void Update()
+    {
+        if (GameplayData.Playing)
+        {
+            transform.Rotate(right * characterRigidbody.velocity.z);
+        }
+    }
+}
