@@ -106,7 +106,13 @@ public class AppEventHandler : MonoBehaviour {
 	}
 
 	void initPurchases() {
+		Bridge.OnPurchaseSucceeded += onPurchaseSucceeded;
+	}
 
+	void onPurchaseSucceeded(string productId) {
+		for (int i=0;i<AppEventHandlerData.Instance.PlayerProducts.Length;i++) if (AppEventHandlerData.Instance.PlayerProducts[i].productId == productId) EventManager.OnUnlockPlayer(i);
+		if (AppEventHandlerData.Instance.unlockAllProduct.productId == productId) EventManager.OnUnlockAll();
+		if (AppEventHandlerData.Instance.noAdsProduct.productId == productId) EventManager.OnNoAds();
 	}
 	
 	#region Unity Inheritance

@@ -111,7 +111,7 @@ public class ParticlesManager : MonoBehaviour
 		}
 		takeCoinPlayerDuration = getDuration(takeCoinPlayerPrefab);
 
-		if (CoreConfig.Instance.playersCategory == PlayersCategoryType.Planes)
+		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			for (int pi = 0; pi < turboPlayerFrontParent.Count; pi++)
 			{
@@ -144,7 +144,7 @@ public class ParticlesManager : MonoBehaviour
 			particle.transform.localPosition = zero;
 		}
 
-		if (CoreConfig.Instance.playersCategory == PlayersCategoryType.Planes)
+		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			for (int pi = 0; pi < comboPlayerFrontParent.Count; pi++)
 			{
@@ -179,7 +179,7 @@ public class ParticlesManager : MonoBehaviour
 		instantiatePool(explosionTurboPrefab, explosionTurboInstancesAmount, out explosionTurboInstances);
 		explosionTurboDuration = getDuration(explosionTurboPrefab);
 
-		if (CoreConfig.Instance.gameShots == GameShotsType.OnScreenShots)
+		if (CoreConfig.Instance.gameShots == GameShots.On)
 		{
 			instantiatePool(shotPrefab, shotInstancesAmount, out shotInstances);
 
@@ -231,7 +231,7 @@ public class ParticlesManager : MonoBehaviour
 			takeCoinPlayerParent[pi].SetActive(false);
 		}
 
-		if (CoreConfig.Instance.playersCategory == PlayersCategoryType.Planes)
+		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			for (int pi = 0; pi < turboPlayerFrontParent.Count; pi++)
 			{
@@ -255,7 +255,7 @@ public class ParticlesManager : MonoBehaviour
 			turboPlayerBackParent[pi].SetActive(false);
 		}
 
-		if (CoreConfig.Instance.playersCategory == PlayersCategoryType.Planes)
+		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			for (int pi = 0; pi < comboPlayerFrontParent.Count; pi++)
 			{
@@ -293,7 +293,7 @@ public class ParticlesManager : MonoBehaviour
 			disablePoolParticle(explosionTurboInstances[pi]);
 		}
 
-		if (CoreConfig.Instance.gameShots == GameShotsType.OnScreenShots)
+		if (CoreConfig.Instance.gameShots == GameShots.On)
 		{
 			for (int pi = 0; pi < shotInstances.Count; pi++)
 			{
@@ -373,7 +373,7 @@ public class ParticlesManager : MonoBehaviour
 
 	private void opponentShotHandler(object sender, OpponentShotEventArgs e)
 	{
-		if (CoreConfig.Instance.gameShots == GameShotsType.OnScreenShots)
+		if (CoreConfig.Instance.gameShots == GameShots.On)
 		{
 			StartCoroutine(enableShotParticle(shotInstances, e.ParticleParent.position, e.ParticleParent));
 			StartCoroutine(enablePoolParticle(shotStartInstances, e.ParticleParent.position, e.ParticleParent, shotStartDuration));
@@ -409,7 +409,7 @@ public class ParticlesManager : MonoBehaviour
 
 	private void enableTurboHandler(object sender, System.EventArgs e)
 	{
-		if (CoreConfig.Instance.playersCategory == PlayersCategoryType.Planes)
+		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			turboPlayerFrontParent[GameplayData.PlayerInd].SetActive(true);
 		}
@@ -420,7 +420,7 @@ public class ParticlesManager : MonoBehaviour
 	{
 		turboCamRays.SetActive(false);
 
-		if (CoreConfig.Instance.playersCategory == PlayersCategoryType.Planes)
+		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			turboPlayerFrontParent[GameplayData.PlayerInd].SetActive(false);
 		 }
@@ -429,7 +429,7 @@ public class ParticlesManager : MonoBehaviour
 
 	private void enableSlipSteamHandler(object sender, System.EventArgs e)
 	{
-		if (CoreConfig.Instance.playersCategory == PlayersCategoryType.Planes)
+		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			comboPlayerFrontParent[GameplayData.PlayerInd].SetActive(true);
 		 }
@@ -438,7 +438,7 @@ public class ParticlesManager : MonoBehaviour
 
 	private void disableSlipSteamHandler(object sender, System.EventArgs e)
 	{
-		if (CoreConfig.Instance.playersCategory == PlayersCategoryType.Planes)
+		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			comboPlayerFrontParent[GameplayData.PlayerInd].SetActive(false);
 		}

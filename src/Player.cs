@@ -643,7 +643,7 @@ public abstract class Player : Character
         {
             shadow.gameObject.SetActive(true);
 
-            if (GameplayData.PlayersCategory == Character.CharacterCategory.Animals)
+            if (GameplayData.PlayersCategory == GameCategory.Animals)
             {
                 startLift(true);
             }
@@ -660,7 +660,7 @@ public abstract class Player : Character
     }
     private void updateRampRotation(float factor)
     {
-        if (GameplayData.PlayersCategory == Character.CharacterCategory.Animals)
+        if (GameplayData.PlayersCategory == GameCategory.Animals)
         {
             Vector3 dirRot = new Vector3(0, angleRot, 1);
             modelRoot.transform.localRotation = Quaternion.LookRotation(dirRot);
@@ -670,7 +670,7 @@ public abstract class Player : Character
     }
     private void rotateToTarget(float sp, Quaternion target)
     {
-        if (GameplayData.PlayersCategory == Character.CharacterCategory.Animals)
+        if (GameplayData.PlayersCategory == GameCategory.Animals)
         {
             rotate = true;
             rotationSpeed = sp;
@@ -679,7 +679,7 @@ public abstract class Player : Character
     }
     private void updateRotationToTarget()
     {
-        if (GameplayData.PlayersCategory == Character.CharacterCategory.Animals)
+        if (GameplayData.PlayersCategory == GameCategory.Animals)
         {
             modelRoot.transform.localRotation = Quaternion.Slerp(modelRoot.transform.localRotation, rotationTarget, Time.fixedDeltaTime * rotationSpeed);
             if (Quaternion.Angle(modelRoot.transform.localRotation, rotationTarget) < 2)

@@ -111,7 +111,7 @@ public sealed class SpawnManager : MonoBehaviour
 
     private void startTutorialStepHandler(System.Object sender, StartTutorialStepEventArgs e)
     {   
-        if(e.Step == Tutorial.TutorialStep.Forward)
+        if(e.Step == Tutorial.TutorialStep.Left)
         {
             startIgnoreSpawn();
             

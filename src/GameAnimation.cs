@@ -1,0 +1,5 @@
+public enum GameAnimation
+{
+	Legacy,
+	Mecanim,
+}

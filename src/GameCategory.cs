@@ -1,0 +1,7 @@
+public enum GameCategory
+{
+	Vehicles,
+	Animals,
+	Things,
+	Planes,
+}

@@ -1,0 +1,5 @@
+public enum GameDaytime
+{
+	Day,
+	Night,
+}

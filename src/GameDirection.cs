@@ -1,0 +1,6 @@
+public enum GameDirection
+{
+	Forward,
+	Backward,
+	Static,
+}

@@ -1,0 +1,6 @@
+public enum GameEnvironment
+{
+	Land,
+	Air,
+	Snow,
+}

@@ -1,0 +1,5 @@
+public enum GameRamps
+{
+	On,
+	Off,
+}

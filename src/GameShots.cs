@@ -1,0 +1,5 @@
+public enum GameShots
+{
+	On,
+	Off,
+}

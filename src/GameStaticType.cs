@@ -1,0 +1,5 @@
+public enum GameStaticType
+{
+	Light,
+	Dark,
+}

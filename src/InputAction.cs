@@ -1,0 +1,6 @@
+public enum InputAction
+{
+	None,
+	Left,
+	Right,
+}

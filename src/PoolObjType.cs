@@ -1,0 +1,10 @@
+public enum PoolObjType
+{
+	Opponent,
+	Opponent_Slow,
+	Checkpoint,
+	Turbo,
+	Coin,
+	Ramp,
+	RampCoin,
+}

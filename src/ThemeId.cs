@@ -1,0 +1,6 @@
+public enum ThemeId
+{
+	None,
+	City,
+	Country,
+}
