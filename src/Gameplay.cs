@@ -192,6 +192,7 @@ public sealed class Gameplay : MonoBehaviour {
         updateImmune();
         updateTurbo();
         updateSlipStream();
+        updateTheme();
         
         updateMeters();
         
