@@ -78,9 +78,9 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public Vector2 sizeDelta;
+		public Vector2 sizeDelta, anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition { get { return new Vector2(localPosition.x, localPosition.y); } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-		public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
+		public Rect rect { get { Vector2 p = parent is RectTransform r ? r.rect.size : Vector2.zero, s = sizeDelta + new Vector2((anchorMax.x - anchorMin.x) * p.x, (anchorMax.y - anchorMin.y) * p.y); return new Rect(-s.x / 2, -s.y / 2, s.x, s.y); } }
 		public Vector2 offsetMax { get { return anchoredPosition + sizeDelta * 0.5f; } }
 	}
 }
