@@ -892,7 +892,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
                 }
             }
         }
-        hashCode = strForHash.GetHashCode();
+        foreach (char c in strForHash) hashCode = unchecked(hashCode * 31 + c); // string.GetHashCode changes with each run on .NET
 
         return hashCode;
     }

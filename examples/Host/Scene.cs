@@ -100,7 +100,9 @@ public static partial class Scene
 		pm.explosionHitPrefab = Particle("ExplosionHitFx"); pm.explosionTurboPrefab = Particle("ExplosionTurboFx");
 		pm.shotStartPrefab = Particle("ShotStartFx");
 		GameObject shot = Go("Shot");
-		Box(shot, new Vector3(0.5f, 0.5f, 1f), new Vector3(0f, 1f, 0f), true);
+		shot.layer = LayerMask.NameToLayer("Shot");
+		Physics.IgnoreLayerCollision(shot.layer, LayerMask.NameToLayer("Opponent"));
+		Box(shot, new Vector3(0.5f, 0.5f, 1f), Vector3.zero, true);
 		Shot sh = shot.Add<Shot>();
 		sh.speedMin = 30f; sh.speedMax = 40f;
 		pm.shotPrefab = Prefab(shot);
@@ -193,12 +195,12 @@ public static partial class Scene
 		};
 	}
 
-	static GameObject Item<T>(string name, Vector3 size) where T : Component
+	static GameObject Item<T>(string name, Vector3 size, bool kinematics = true) where T : Component
 	{
 		GameObject g = Go(name);
 		Box(g, size, new Vector3(0f, size.y / 2f, 0f), true);
 		g.Add<T>();
-		g.Add<ItemKinematics>();
+		if (kinematics) g.Add<ItemKinematics>();
 		Go("Model", g).Add<ItemRotate>();
 		return Prefab(g);
 	}
@@ -226,7 +228,7 @@ public static partial class Scene
 			Pool(PoolObjType.Turbo, (Item<TurboTrigger>("Turbo", new Vector3(1.5f, 1.5f, 1.5f)), 6)),
 			Pool(PoolObjType.Coin, (Item<CoinTrigger>("Coin", new Vector3(1.5f, 1.5f, 1f)), 20)),
 			Pool(PoolObjType.Ramp, (Prefab(ramp), 2)),
-			Pool(PoolObjType.RampCoin, (Item<CoinTrigger>("RampCoin", new Vector3(1.5f, 1.5f, 1f)), 6)),
+			Pool(PoolObjType.RampCoin, (Item<CoinTrigger>("RampCoin", new Vector3(1.5f, 1.5f, 1f), false), 6)),
 		};
 	}
 

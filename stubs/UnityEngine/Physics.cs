@@ -82,7 +82,7 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Opponent", "Ramp" };
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Opponent", "Ramp", "Shot" };
 		int mask;
 		public int value { get { return mask; } set { mask = value; } }
 		public static implicit operator int(LayerMask m) { return m.mask; }
@@ -94,6 +94,9 @@ namespace UnityEngine
 	{
 		static HashSet<(int, int)> touching = new HashSet<(int, int)>();
 		static Dictionary<Collider, Bounds> last = new Dictionary<Collider, Bounds>();
+		static readonly bool[,] ignored = new bool[32, 32];
+
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignored[layer1, layer2] = ignored[layer2, layer1] = ignore; }
 
 		internal static void Reset() { touching.Clear(); last.Clear(); }
 
@@ -119,7 +122,7 @@ namespace UnityEngine
 				if ((object)body[i] != null)
 					for (int j = 0; j < cols.Count; j++)
 					{
-						if (i == j || (object)body[j] != null && cols[j].id < cols[i].id || (object)body[i] == body[j]) continue;
+						if (i == j || (object)body[j] != null && cols[j].id < cols[i].id || (object)body[i] == body[j] || ignored[cols[i].gameObject.layer, cols[j].gameObject.layer]) continue;
 						if (lo[i].z >= hi[j].z || lo[j].z >= hi[i].z || lo[i].x >= hi[j].x || lo[j].x >= hi[i].x || lo[i].y >= hi[j].y || lo[j].y >= hi[i].y) continue;
 						Bounds ba = box[i], bb = box[j];
 						Collider a = cols[i], b = cols[j];
