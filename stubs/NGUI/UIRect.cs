@@ -16,7 +16,7 @@ public class UIWidget : UIRect
 	public void MarkAsChanged() { }
 }
 
-public class UISprite : UIWidget { public float fillAmount = 1f; }
+public class UISprite : UIWidget { float fill = 1f; public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } } }
 public class UILabel : UIWidget { public string text = ""; }
 public class UITexture : UIWidget { public Texture mainTexture; }
 public class UIPanel : UIRect { public void Refresh() { } }
