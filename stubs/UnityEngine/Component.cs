@@ -38,11 +38,9 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, isOn, started;
 		[NonSerialized] internal System.Reflection.MethodInfo[] hot;
 
-		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Inv { mb = this, name = methodName, due = Time.time + time, repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Inv { mb = this, name = methodName, due = Time.time + time, repeat = repeatRate }); }
+		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Inv { mb = this, name = methodName, due = Time.time + time }); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.mb == (object)this); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.mb == (object)this && i.name == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.mb == (object)this && i.name == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Start(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return Start((IEnumerator)Engine.Call(this, methodName, null, false), methodName); }
@@ -59,6 +57,5 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopCoroutine(string methodName) { foreach (var c in Engine.routines) if (c.mb == (object)this && c.method == methodName) c.done = true; }
 		public void StopAllCoroutines() { foreach (var c in Engine.routines) if (c.mb == (object)this) c.done = true; }
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

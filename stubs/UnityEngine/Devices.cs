@@ -35,7 +35,7 @@ namespace UnityEngine
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public struct Touch { public int fingerId; public Vector2 position, deltaPosition; public TouchPhase phase; }
+	public struct Touch { public int fingerId; public Vector2 position; public TouchPhase phase; }
 	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Input
@@ -59,7 +59,6 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1280, height = 720;
-		public static float dpi;
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal class Inv { public MonoBehaviour mb; public string name; public float due, repeat; }
+		internal class Inv { public MonoBehaviour mb; public string name; public float due; }
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static List<Collider> colliders = new List<Collider>();
@@ -59,7 +59,7 @@ namespace UnityEngine
 			foreach (var i in invokes.ToList())
 			{
 				if (!invokes.Contains(i) || Time.time < i.due) continue;
-				if (i.repeat < 0) invokes.Remove(i); else i.due += i.repeat;
+				invokes.Remove(i);
 				Call(i.mb, i.name);
 			}
 			foreach (var c in routines.ToList())

@@ -29,7 +29,6 @@ namespace UnityEngine
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value) { if (active != value) { active = value; Engine.Refresh(this); } }
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -78,8 +77,5 @@ namespace UnityEngine
 			if (t.name != path.Substring(i + 1) || t.parent == null) return false;
 			return i == 0 ? false : Match(t.parent, path.Substring(0, i));
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.Where(g => !g.asset && g.activeInHierarchy && g.tag == tag).ToArray(); }
 	}
 }
