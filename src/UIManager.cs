@@ -67,6 +67,7 @@ public class UIManager : MonoBehaviour
 	{
 		panelLoading.SetActive(false);
 		OpenPanelSelect();
+		FindObjectOfType<CarouselPromotionsViewControllerUnityUI>().ShowIfMustShowOnStart(null, null);
 	}
 
 	void startRaceHandler(object sender, StartRaceEventArgs e)

@@ -378,7 +378,12 @@ public class JobTests
 	{
 		Game g = TestGame.New();
 		Assert.Equal(1, PlayerPrefs.GetInt("SHOW_ON_START_TIMES"));
-		Assert.True(CarouselPromotionsViewControllerUnityUI.mustShowOnStart);
+		g.Do("wait 3.5");
+		Assert.DoesNotContain("carousel:", g.Look());
+		g.Do("wait 1.5");
+		Assert.Contains("carousel: Sky Jumper (skyjumper_image.png) page 1/3", g.Look());
+		g.Do("click CarouselClose");
+		g.Do("wait 1");
 		Assert.DoesNotContain("carousel:", g.Look());
 		g.Do("click CarouselButton");
 		g.Do("wait 1");
@@ -398,9 +403,9 @@ public class JobTests
 		for (int i = 1; i <= 3; i++)
 		{
 			var host = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", $"\"{AppContext.BaseDirectory}Host.dll\" --prefs \"{prefs}\"") { RedirectStandardInput = true, RedirectStandardOutput = true });
-			host.StandardInput.WriteLine("quit");
+			host.StandardInput.WriteLine("wait 6\nlook\nquit");
 			host.StandardInput.Close();
-			host.StandardOutput.ReadToEnd();
+			Assert.Equal(i <= 2, host.StandardOutput.ReadToEnd().Contains("carousel:"));
 			host.WaitForExit();
 			Assert.Equal(Math.Min(i, 2), JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("SHOW_ON_START_TIMES").GetInt32());
 		}
