@@ -409,6 +409,7 @@ public class ParticlesManager : MonoBehaviour
 
 	private void enableTurboHandler(object sender, System.EventArgs e)
 	{
+		turboCamRays.SetActive(true);
 		if (CoreConfig.Instance.playersCategory == GameCategory.Planes)
 		{
 			turboPlayerFrontParent[GameplayData.PlayerInd].SetActive(true);

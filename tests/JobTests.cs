@@ -494,6 +494,10 @@ public class JobTests
 		look = g.Look();
 		Assert.Contains("TakeCoinFx", Line(look, "player:"));
 		Assert.Contains(" coin", Line(look, "audio:"));
+		Assert.True(Drive<TurboTrigger>(g, () => GameplayData.IsTurboEnabled, 200));
+		Assert.Contains("TurboCamRays", Line(g.Look(), "player:"));
+		Assert.True(Until(g, () => !GameplayData.IsTurboEnabled));
+		Assert.DoesNotContain("TurboCamRays", Line(g.Look(), "player:"));
 		g = TestGame.With("{\"TutorialDone\":1,\"FirstRaceDone\":1,\"Player_1\":1}");
 		g.Do("click Right");
 		g.Do("click Play");

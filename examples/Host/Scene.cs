@@ -80,6 +80,7 @@ public static partial class Scene
 		cam.transform.position = new Vector3(0f, 6f, -28f);
 		cam.Add<CameraFollow>();
 		GameObject camRays = Go("TurboCamRays", cam);
+		Go("Particles", camRays).Add<ParticleSystem>();
 
 		GoogleDatabase db = Go("GoogleDatabase").Add<GoogleDatabase>();
 		GoogleSpreadsheet[] s = new GoogleSpreadsheet[SheetNames.Length];
