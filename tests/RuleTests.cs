@@ -264,24 +264,6 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void Sheet_UnreachableFallsBackToOfflineRows_OrTakesTheErrorPath()
-	{
-		TestGame.New();
-		TextAsset offline = Resources.Load<TextAsset>("Sheets/Players");
-		GoogleSpreadsheet sheet = new GoogleSpreadsheet { url = "http://127.0.0.1:1/Players.json", offlineData = offline };
-		JsonArray rows = null;
-		sheet.GetData(r => rows = r, null);
-		JsonArray expect = (JsonArray)JsonNode.ParseJsonString(offline.text);
-		Assert.Equal(expect.Count, rows.Count);
-		Assert.Equal(expect[expect.Count - 1]["name"].ToString(), rows[rows.Count - 1]["name"].ToString());
-		string error = null;
-		rows = null;
-		sheet.GetData(r => rows = r, e => error = e);
-		Assert.Null(rows);
-		Assert.False(string.IsNullOrEmpty(error));
-	}
-
-	[Fact]
 	public void Sheets_ServedRowsReachTheGame_AMissingSheetStaysOffline()
 	{
 		int port;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace AlleTro
 {
-	public static partial class Bridge
+	public static class Bridge
 	{
 		public static bool SignedIn;
 		public static bool IsPlayerConnected { get { return SignedIn; } }

@@ -28,7 +28,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 forward => new Vector3(0, 0, 1);
@@ -84,28 +83,6 @@ namespace UnityEngine
 		}
 		public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float sx = Mathf.Clamp(2 * (w * x - y * z), -1, 1), ex, ey, ez;
-				if (F.Abs(sx) > 0.99999f)
-				{
-					ex = F.CopySign(F.PI / 2, sx);
-					ey = F.Atan2(2 * (w * y - x * z), 1 - 2 * (y * y + z * z));
-					ez = 0;
-				}
-				else
-				{
-					ex = F.Asin(sx);
-					ey = F.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
-					ez = F.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-				}
-				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
-			}
-			set => this = Euler(value);
-		}
-		static float Wrap(float r) { float d = r * Mathf.Rad2Deg % 360; return d < 0 ? d + 360 : d; }
 		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
 		{

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Resources, ScriptableObject and TextAsset (Unity engine): data assets read from Resources/<path>.json next to the program.
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -29,8 +28,7 @@ namespace UnityEngine
 			var file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
 			if (type == typeof(TextAsset))
 			{
-				var f = new[] { ".json", ".txt" }.Select(x => file + x).FirstOrDefault(File.Exists);
-				return f == null ? null : new TextAsset { text = File.ReadAllText(f), name = Path.GetFileName(path) };
+				return File.Exists(file + ".json") ? new TextAsset { text = File.ReadAllText(file + ".json"), name = Path.GetFileName(path) } : null;
 			}
 			if (!File.Exists(file + ".json")) return null;
 			using var doc = JsonDocument.Parse(File.ReadAllText(file + ".json"));
@@ -63,12 +61,6 @@ namespace UnityEngine
 				int i = 0;
 				foreach (var x in v.EnumerateArray()) a.SetValue(Convert(x, t.GetElementType()), i++);
 				return a;
-			}
-			if (typeof(IList).IsAssignableFrom(t))
-			{
-				var l = (IList)Activator.CreateInstance(t);
-				foreach (var x in v.EnumerateArray()) l.Add(Convert(x, t.GetGenericArguments()[0]));
-				return l;
 			}
 			var o = t.IsValueType ? Activator.CreateInstance(t) : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 			Fill(o, v);
