@@ -12,9 +12,10 @@ public class Game
 	public string StartOutput;
 	static Dictionary<FieldInfo, object> statics;
 	Tutorial.TutorialState tutorialState;
+	bool suspended;
 
 	// Options as on the command line: --platform android|desktop, --prefs FILE, --seed N, --sheets URL, --screen WxH,
-	// --direction forward|backward|static, --shots on|off, --ramps on|off, --signin yes|no.
+	// --direction forward|backward|static, --static light|dark, --shots on|off, --ramps on|off, --signin yes|no.
 	public static Game Start(params string[] args)
 	{
 		Dictionary<string, string> o = new Dictionary<string, string>();
@@ -35,7 +36,7 @@ public class Game
 			Screen.width = int.Parse(wh[0]); Screen.height = int.Parse(wh[1]);
 			if (Dialog.Open != null) Dialog.Answer(false);
 			UnityEngine.Random.FixedSeed = int.Parse(Opt("seed") ?? "1");
-			Scene.Build(Opt("sheets"), Opt("direction"), Opt("shots"), Opt("ramps"), Opt("signin") == "yes");
+			Scene.Build(Opt("sheets"), Opt("direction"), Opt("static"), Opt("shots"), Opt("ramps"), Opt("signin") == "yes");
 			for (int i = 0; i < 600 && UIManager.Instance.Loading < 1f; i++) Engine.Frame(Dt);
 			Engine.Run(0.5f, Dt);
 			Console.WriteLine("loaded " + Mathf.RoundToInt(UIManager.Instance.Loading * 100) + "%");
@@ -64,6 +65,7 @@ public class Game
 	void Run(string[] w)
 	{
 		string arg = w.Length > 1 ? w[1] : "";
+		if (suspended && "tap click drag key answer wait".Split(' ').Contains(w[0])) { Console.WriteLine("suspended: resume first"); return; }
 		switch (w[0])
 		{
 			case "tap":
@@ -91,15 +93,15 @@ public class Game
 				Input.SetKey(KeyCode.Escape, false);
 				Engine.Frame(Dt);
 				break;
-			case "pause": Engine.ApplicationPause(true); Console.WriteLine("paused"); return;
-			case "resume": Engine.ApplicationPause(false); break;
+			case "pause": suspended = true; Engine.ApplicationPause(true); Console.WriteLine("paused"); return;
+			case "resume": suspended = false; Engine.ApplicationPause(false); break;
 			case "answer":
 				if (Dialog.Open == null) { Console.WriteLine("no dialog open"); return; }
 				Dialog.Answer(arg == "yes");
 				break;
 			case "wait": Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), Dt); return;
 			case "look": Look(); return;
-			case "quit": Engine.ApplicationQuit(); Console.WriteLine("bye"); return;
+			case "quit": if (!Application.QuitCalled) Engine.ApplicationQuit(); Console.WriteLine("bye"); return;
 			default: Console.WriteLine("unknown command " + w[0]); return;
 		}
 		Engine.Run(0.1f, Dt);

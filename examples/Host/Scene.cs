@@ -41,7 +41,7 @@ public static partial class Scene
 		return Prefab(g);
 	}
 
-	public static void Build(string sheets, string direction, string shots, string ramps, bool signin)
+	public static void Build(string sheets, string direction, string staticType, string shots, string ramps, bool signin)
 	{
 		Engine.BeginScene();
 		AlleTro.Bridge.Reset();
@@ -50,6 +50,7 @@ public static partial class Scene
 
 		CoreConfig config = Go("CoreConfig").Add<CoreConfig>();
 		if (direction != null) config.gameDirection = (GameDirection)Enum.Parse(typeof(GameDirection), direction, true);
+		if (staticType != null) config.gameStaticType = (GameStaticType)Enum.Parse(typeof(GameStaticType), staticType, true);
 		if (shots != null) config.gameShots = shots == "on" ? GameShots.On : GameShots.Off;
 		if (ramps != null) config.gameRamps = ramps == "off" ? GameRamps.Off : GameRamps.On;
 		config.checkpointTimes_ShotsOn = new List<float>(new float[10]);
@@ -216,7 +217,7 @@ public static partial class Scene
 			return d;
 		}
 		GameObject checkpoint = Go("Checkpoint");
-		Box(checkpoint, new Vector3(20f, 5f, 1f), new Vector3(0f, 2.5f, 0f), true);
+		Box(checkpoint, new Vector3(20f, 20f, 1f), new Vector3(0f, 10f, 0f), true);
 		checkpoint.Add<CheckpointTrigger>();
 		GameObject ramp = Go("Ramp");
 		ramp.layer = LayerMask.NameToLayer("Ramp");

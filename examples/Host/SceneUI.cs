@@ -215,19 +215,3 @@ public static partial class Scene
 		Console.WriteLine("carousel: " + v.title + " (" + v.image.texture.name + ") page " + (page + 1) + "/" + pages.Length + "; buttons: Panel CarouselClose");
 	}
 }
-
-// Stand-in for NGUI's UIButtonMessage: the scene's buttons that call a method of another object (the carousel's show and close).
-public class UIButtonMessage : MonoBehaviour
-{
-	public GameObject target;
-	public string functionName;
-	void OnClick() { target.SendMessage(functionName); }
-}
-
-// Stand-in for NGUI's UIButtonActivate, the scene's button that opens the options panel (no script of src/ opens it).
-public class UIButtonActivate : MonoBehaviour
-{
-	public GameObject target;
-	public bool state = true;
-	void OnClick() { target.SetActive(state); }
-}

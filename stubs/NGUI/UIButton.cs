@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UIButton, TweenScale, UIRoot, NGUITools (NGUI): values kept, the tween scales its transform.
+// Stand-in for NGUI's UIButton, UIButtonMessage, UIButtonActivate, TweenScale, UIRoot, NGUITools (NGUI): values kept, the tween scales its transform,
+// a UIButtonMessage click calls its target's method, a UIButtonActivate click sets its target active.
 using UnityEngine;
 
 public class UIButton : MonoBehaviour { public Color defaultColor = Color.white, hover = Color.white; }
@@ -28,4 +29,18 @@ public static class NGUITools
 {
 	public static void MarkParentAsChanged(GameObject go) { }
 	public static void AddWidgetCollider(GameObject go) { }
+}
+
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+	void OnClick() { target.SendMessage(functionName); }
+}
+
+public class UIButtonActivate : MonoBehaviour
+{
+	public GameObject target;
+	public bool state = true;
+	void OnClick() { target.SetActive(state); }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's device services (UnityEngine): PlayerPrefs in a JSON file, Input/Screen/Application set by the host, Debug printed.
+// Stand-in for Unity's device services (UnityEngine): PlayerPrefs in a JSON file, Input/Screen/Application set by the host (Application.Quit runs the engine's quit), Debug printed to standard error.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -71,13 +71,12 @@ namespace UnityEngine
 		public static int targetFrameRate = -1;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool QuitCalled;
-		public static void Quit() { QuitCalled = true; Console.WriteLine("[device] application quit"); }
+		public static void Quit() { if (QuitCalled) return; QuitCalled = true; Console.WriteLine("[device] application quit"); Engine.ApplicationQuit(); }
 	}
 
 	public static class Debug
 	{
-		public static bool Verbose;
-		static void Print(string p, object m) { if (Verbose) Console.WriteLine("[log] " + p + m); }
+		static void Print(string p, object m) { Console.Error.WriteLine("[log] " + p + m); }
 		public static void Log(object m) => Print("", m);
 		public static void LogWarning(object m) => Print("warning: ", m);
 		public static void LogError(object m) => Print("error: ", m);
