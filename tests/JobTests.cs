@@ -382,12 +382,6 @@ public class JobTests
 		Assert.DoesNotContain("carousel:", g.Look());
 		g.Do("wait 1.5");
 		Assert.Contains("carousel: Sky Jumper (skyjumper_image.png) page 1/3", g.Look());
-		g.Do("click CarouselClose");
-		g.Do("wait 1");
-		Assert.DoesNotContain("carousel:", g.Look());
-		g.Do("click CarouselButton");
-		g.Do("wait 1");
-		Assert.Contains("carousel: Sky Jumper (skyjumper_image.png) page 1/3", g.Look());
 		g.Do("drag 900 500");
 		g.Do("wait 1");
 		Assert.Contains("carousel: Monster Trucks (monstertrucks_image.png) page 2/3", g.Look());
@@ -398,6 +392,9 @@ public class JobTests
 		g.Do("click CarouselClose");
 		g.Do("wait 1");
 		Assert.DoesNotContain("carousel:", g.Look());
+		g.Do("click CarouselButton");
+		g.Do("wait 1");
+		Assert.Contains("carousel: Sky Jumper (skyjumper_image.png) page 1/3", g.Look());
 		string prefs = Path.GetTempFileName();
 		File.Delete(prefs);
 		for (int i = 1; i <= 3; i++)
