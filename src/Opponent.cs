@@ -61,6 +61,8 @@ public class Opponent : Character
 		EventManager.Resume += resumeHandler;
 		EventManager.OpponentRandomChangeLane += opponentRandomChangeLaneHandler;
 		EventManager.GetItemSlipSteam += getItemSlipSteamHandler;
+		EventManager.EnableTurbo += enableTurboHandler;
+		EventManager.DisableTurbo += disableTurboHandler;
 	}
 
 	private void OnDisable ()
@@ -74,6 +76,8 @@ public class Opponent : Character
 		EventManager.Resume -= resumeHandler;
 		EventManager.OpponentRandomChangeLane -= opponentRandomChangeLaneHandler;
 		EventManager.GetItemSlipSteam -= getItemSlipSteamHandler;
+		EventManager.EnableTurbo -= enableTurboHandler;
+		EventManager.DisableTurbo -= disableTurboHandler;
 
 		spawned = false;
 		running = false;
@@ -270,6 +274,16 @@ public class Opponent : Character
 		if (e.EnemyID == transform.GetInstanceID ()) {
 			itemSlipsteam.GetItem ();
 		}
+	}
+
+	private void enableTurboHandler (object sender, System.EventArgs e)
+	{
+		itemSlipsteam.DisableObj ();
+	}
+
+	private void disableTurboHandler (object sender, System.EventArgs e)
+	{
+		itemSlipsteam.EnableObj ();
 	}
 
 	private void Update ()

@@ -158,6 +158,11 @@ public class JobTests
 		Assert.True(Speed > GameplayData.SpeedNormalPlayer + 5);
 		Assert.True(Drive<Opponent>(g, () => GameplayData.ExplosionsMeters > 0, 5));
 		Assert.Contains("TURBO", g.Look());
+		Func<bool[]> items = () => UnityEngine.Object.FindObjectsOfType<Opponent>().Select(o => o.GetComponentInChildren<ItemSlipsteam>(true).gameObject.activeSelf).ToArray();
+		Assert.NotEmpty(items());
+		Assert.DoesNotContain(true, items());
+		Assert.True(Until(g, () => !GameplayData.IsTurboEnabled, 30));
+		Assert.DoesNotContain(false, items());
 	}
 
 	[Fact]
