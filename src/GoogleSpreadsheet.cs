@@ -11,11 +11,11 @@ public class GoogleSpreadsheet {
 
 	static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
-	public void GetData(Action<JsonArray> onLoaded, Action<string> onError)
+	public async void GetData(Action<JsonArray> onLoaded, Action<string> onError)
 	{
 		JsonArray rows;
 		try {
-			rows = (JsonArray)JsonNode.ParseJsonString(client.GetStringAsync(url).GetAwaiter().GetResult());
+			rows = (JsonArray)JsonNode.ParseJsonString(await client.GetStringAsync(url));
 		} catch (Exception e) {
 			Debug.Log("GoogleSpreadsheet " + url + ": " + e.Message);
 			if (onError != null) { onError(e.Message); return; }

@@ -273,6 +273,7 @@ public class RuleTests
 		http.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		http.Start();
 		string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "Sheets");
+		bool framesRan = false;
 		new System.Threading.Thread(() =>
 		{
 			while (http.IsListening)
@@ -280,6 +281,9 @@ public class RuleTests
 				HttpListenerContext c;
 				try { c = http.GetContext(); } catch { return; }
 				string name = Path.GetFileName(c.Request.Url.AbsolutePath);
+				float asked = Time.time;
+				for (int i = 0; i < 300 && name == "Players.json" && Time.time < asked + 0.1f; i++) System.Threading.Thread.Sleep(10);
+				framesRan |= Time.time >= asked + 0.1f;
 				string body = name == "Checkpoints.json" ? "[{\"t0\":51.0,\"t1\":50.0},{\"t0\":61.0,\"t1\":60.0}]"
 					: name == "GeneralConfig.json" ? null : File.ReadAllText(Path.Combine(dir, name));
 				c.Response.StatusCode = body == null ? 404 : 200;
@@ -292,6 +296,7 @@ public class RuleTests
 		try
 		{
 			Game g = Race(Done, null, "--sheets", "http://127.0.0.1:" + port);
+			Assert.True(framesRan, "the game froze while a sheet downloaded");
 			Assert.Equal(new float[] { 61, 60 }, CoreConfig.Instance.checkpointTimes_ShotsOff.Take(2));
 			Assert.Contains("Time: 61\"", g.Look());
 			JsonNode general = JsonNode.ParseJsonString(File.ReadAllText(Path.Combine(dir, "GeneralConfig.json")))[0];

@@ -39,6 +39,8 @@ public class Game
 			Scene.Build(Opt("sheets"), Opt("direction"), Opt("static"), Opt("shots"), Opt("ramps"), Opt("signin") == "yes");
 			for (int i = 0; i < 600 && UIManager.Instance.Loading < 1f; i++) Engine.Frame(Dt);
 			Engine.Run(0.5f, Dt);
+			// The frames go on in real time while the config sheets download (20 s at the most).
+			for (int i = 0; i < 1200 && Engine.Awaiting; i++) { System.Threading.Thread.Sleep(16); Engine.Frame(Dt); }
 			Console.WriteLine("loaded " + Mathf.RoundToInt(UIManager.Instance.Loading * 100) + "%");
 		});
 		return g;
@@ -82,7 +84,7 @@ public class Game
 				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				break;
 			case "drag":
-				float x1 = float.Parse(arg), x2 = float.Parse(w[2]), y = Screen.height * 0.5f;
+				float x1 = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), x2 = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture), y = Screen.height * 0.5f;
 				for (int i = 0; i <= 6; i++) { Input.SetMouse(new Vector2(x1 + (x2 - x1) * i / 6f, y), true); Engine.Frame(Dt); }
 				Input.SetMouse(new Vector2(x2, y), false);
 				Engine.Frame(Dt);

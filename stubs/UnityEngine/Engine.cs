@@ -1,10 +1,12 @@
-// Stand-in for Unity's player loop (Unity engine): scene building, life cycle by name, frames, Invoke, coroutines, destruction.
+// Stand-in for Unity's player loop (Unity engine): scene building, life cycle by name, frames, Invoke, coroutines, the main thread's await context, destruction.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -23,12 +25,26 @@ namespace UnityEngine
 		static float fixedAccum;
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static readonly string[] hotNames = { "FixedUpdate", "Update", "LateUpdate", "OnGUI" };
+		static MainThreadContext context = new MainThreadContext();
+
+		// As Unity's: what a script awaits on the main thread goes on there in a later frame; async void methods count as running until they end.
+		sealed class MainThreadContext : SynchronizationContext
+		{
+			internal readonly ConcurrentQueue<(SendOrPostCallback call, object state)> posted = new ConcurrentQueue<(SendOrPostCallback, object)>();
+			internal int running;
+			public override void Post(SendOrPostCallback d, object state) { posted.Enqueue((d, state)); }
+			public override void OperationStarted() { Interlocked.Increment(ref running); }
+			public override void OperationCompleted() { Interlocked.Decrement(ref running); }
+		}
+
+		// Whether a script's async work (a download) is still running.
+		public static bool Awaiting => context.running > 0;
 
 		public static void BeginScene()
 		{
 			objects.Clear(); behaviours.Clear(); colliders.Clear(); bodies.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear(); Physics.Reset();
 			Time.frameTime = Time.fixedTime = fixedAccum = 0; Time.frameDelta = 0; Time.timeScale = 1; Time.inFixed = false;
-			frameCount = 0; building = true;
+			frameCount = 0; building = true; context = new MainThreadContext();
 		}
 
 		public static void MakePrefab(GameObject go) { foreach (var g in go.Tree(true)) g.asset = true; }
@@ -41,6 +57,14 @@ namespace UnityEngine
 		}
 
 		public static void Frame(float dt)
+		{
+			SynchronizationContext old = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(context);
+			try { RunFrame(dt); }
+			finally { SynchronizationContext.SetSynchronizationContext(old); }
+		}
+
+		static void RunFrame(float dt)
 		{
 			frameCount++;
 			Time.frameDelta = dt * Time.timeScale;
@@ -62,6 +86,8 @@ namespace UnityEngine
 				invokes.Remove(i);
 				Call(i.mb, i.name);
 			}
+			while (context.posted.TryDequeue(out var p))
+				try { p.call(p.state); } catch (Exception ex) { Console.Error.WriteLine("[exception] awaited: " + ex); }
 			foreach (var c in routines.ToList())
 				if (!c.done && c.frame < frameCount && !(c.wait is WaitForEndOfFrame) && (c.wait is Coroutine w ? w.done : !(c.wait is WaitForSeconds) || Time.time >= c.until)) Step(c);
 			Phase(2);
