@@ -86,8 +86,15 @@ public class PlayerMecanimAnimation : PlayerAnimation
 			resetCondition ();
 			anim.SetBool (hitCondition, true);
 			setLastCondition (hitCondition);	
-			Invoke ("disableHit", anim.GetCurrentAnimatorStateInfo (0).length);
+			StartCoroutine (invokeDisableHit ());
 		}
+	}
+
+	// The animator goes to the hit state at its next update: the hit clip's length is known from the next frame
+	IEnumerator invokeDisableHit ()
+	{
+		yield return 0;
+		Invoke ("disableHit", (anim.IsInTransition (0) ? anim.GetNextAnimatorStateInfo (0) : anim.GetCurrentAnimatorStateInfo (0)).length);
 	}
 	
 	protected override void disableHit ()

@@ -506,5 +506,12 @@ public class JobTests
 		g.Do("wait 2");
 		Assert.Contains("player: anim run ", g.Look());
 		Assert.Same(CoreConfig.Instance.players[1].playerGameplay.GetComponent<Player>(), GameplayData.Player);
+		float hitAt = -1;
+		EventManager.PlayerHit += (s, e) => { if (e.FrontHit && hitAt < 0) hitAt = Time.time; };
+		Animator ar = GameplayData.Player.GetComponentInChildren<Animator>();
+		Assert.True(Drive<Opponent>(g, () => hitAt >= 0, 100));
+		Assert.True(ar.GetBool("hit"));
+		while (Time.time < hitAt + 0.35f) g.Do("wait 0.05");
+		Assert.False(ar.GetBool("hit"), "the hit animation lasts its clip's 0.3 s, not the hit's " + GameplayData.HitDuration + " s");
 	}
 }

@@ -134,7 +134,7 @@ public static partial class Scene
 		GameObject model = Go("Model", p);
 		foreach (string w in new[] { "WheelFront", "WheelBack" }) Go(w, model).Add<WheelGameplay>().characterRigidbody = rb;
 		Go("Shadow", p).tag = "Shadow";
-		if (i == 1) { Animator ar = model.Add<Animator>(); ar.stateLengths["hit"] = 0.5f; p.Add<PlayerMecanimAnimation>().anim = ar; }
+		if (i == 1) { Animator ar = model.Add<Animator>(); ar.stateLengths["hit"] = 0.3f; p.Add<PlayerMecanimAnimation>().anim = ar; }
 		else p.Add<PlayerLegacyAnimation>().anim = Anim(model, "Run", "SlipSteam", "Hit", "Turbo", "TimeOut", "Dead", "Jump");
 		pm.takeTurboPlayerParent.Add(Go("TakeTurbo", p)); pm.takeCoinPlayerParent.Add(Go("TakeCoin", p));
 		pm.fallPlayerParent.Add(Go("Fall", p)); pm.immunePlayerParent.Add(Go("Immune", p));

@@ -66,10 +66,20 @@ namespace UnityEngine
 		public float speed = 1;
 		public readonly Dictionary<string, float> stateLengths = new();
 		[System.NonSerialized] Dictionary<string, bool> bools = new();
-		[System.NonSerialized] string state = "";
-		public void SetBool(string name, bool value) { bools[name] = value; if (value) state = name; }
+		[System.NonSerialized] string state = "", next;
+		[System.NonSerialized] float nextSet;
+		const float TransitionDuration = 0.25f;
+		// As Unity's: a condition set in a frame starts the transition at that frame's animator update; the states blend for TransitionDuration.
+		public void SetBool(string name, bool value) { bools[name] = value; if (value) { next = name; nextSet = Time.time; } }
 		public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { length = stateLengths.TryGetValue(state, out var l) ? l : 1 };
+		public bool IsInTransition(int layer)
+		{
+			if (next != null && Time.time > nextSet && Time.time >= nextSet + TransitionDuration) { state = next; next = null; }
+			return next != null && Time.time > nextSet;
+		}
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { IsInTransition(layer); return Info(state); }
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) => IsInTransition(layer) ? Info(next) : new AnimatorStateInfo();
+		AnimatorStateInfo Info(string name) => new AnimatorStateInfo { length = stateLengths.TryGetValue(name, out var l) ? l : 1 };
 	}
 
 	public class Texture : Object { }
