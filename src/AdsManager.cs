@@ -32,6 +32,10 @@ public class AdsManager : MonoBehaviour {
 		EventManager.EndRace += new EventManager.EndRaceEventHandler(endRaceHandler);
 	}
 	
+	void OnDestroy(){
+		EventManager.EndRace -= new EventManager.EndRaceEventHandler(endRaceHandler);
+	}
+	
 	// Use this for initialization
 	void Start () {
 		if(AppEventHandler.IsiOSorAndroid)
@@ -51,7 +55,7 @@ public class AdsManager : MonoBehaviour {
 			
 			doubleCoins = false;
 		
-			admobAds = AdMobAds.Create(AdsManagerData.Instance.android_admobPremiumAdUnit);
+			admobAds = AdMobAds.Create(Application.platform == RuntimePlatform.IPhonePlayer ? AdsManagerData.Instance.iOS_admobPremiumAdUnit : AdsManagerData.Instance.android_admobPremiumAdUnit);
 			admobAds.OnAdClosed += HandleOnAdClosed;
 			admobAds.OnAdFailedToLoad += HandleOnAdFailedLoaded;
 			admobAds.OnAdOpening += HandleOnAdOpened;

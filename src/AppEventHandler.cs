@@ -53,6 +53,10 @@ public class AppEventHandler : MonoBehaviour {
 		
 	}
 	
+	void OnDestroy () {
+		EventManager.InitGameCenter -= new EventManager.InitGameCenterEventHandler(initGameCenterHandler);
+	}
+	
 	#endregion
 	
 	#region Private Methods

@@ -554,7 +554,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             initDragging = false;
             dragging = false;
             swappingLeft = false;
-            swappingLeft = false;
+            swappingRight = false;
         }
     }
 

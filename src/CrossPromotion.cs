@@ -32,6 +32,10 @@ public class CrossPromotion : MonoBehaviour {
 		initCrossPromotion();
 	}
 
+	void OnDestroy () {
+		EventManager.EndRace -= new EventManager.EndRaceEventHandler(endRaceHandler);
+	}
+
 	void endRaceHandler (object sender, EventArgs e) {
 		changeCrossPromotion();
 	}

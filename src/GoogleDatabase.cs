@@ -46,12 +46,12 @@ public class GoogleDatabase : MonoBehaviour {
 
 	private bool theTimeIsNow()
 	{
-		float timeToSync = Database.LoadTimeGoogleSync();
+		long timeToSync = Database.LoadTimeGoogleSync();
 		
 		return (timeToSync == -1 || exceededSyncTime(timeToSync) || databaseType == DatabaseType.Test);
 	}
 
-	private bool exceededSyncTime(float timeToSync)
+	private bool exceededSyncTime(long timeToSync)
 	{
 		return (timeToSync < System.DateTime.Now.Ticks);
 	}

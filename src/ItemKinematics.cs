@@ -18,6 +18,7 @@ public sealed class ItemKinematics : MonoBehaviour
 
 	void OnDisable()
 	{
+		EventManager.SpawnItem -= new EventManager.SpawnItemEventHandler(startRunningHandler);
 		EventManager.EndRace -= new EventManager.EndRaceEventHandler(endRunningHandler);
 		EventManager.RaceTimeOut -= new EventManager.RaceTimeOutEventHandler(raceTimeOutHandler);
 		EventManager.AbortRaceTimeOut -= new EventManager.AbortRaceTimeOutEventHandler(abortRaceTimeOutHandler);

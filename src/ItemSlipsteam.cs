@@ -80,6 +80,7 @@ public class ItemSlipsteam : MonoBehaviour
 			UpdateMaterial(true);
 
 			// In Js we "Hang Up" during rewind, in C# we need a coroutine
+			if (delayRewindItemSlipsteam != null) StopCoroutine(delayRewindItemSlipsteam);
 			delayRewindItemSlipsteam = StartCoroutine(delayrewindItemSlipsteam());
 		}
 	}

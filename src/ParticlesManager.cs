@@ -12,6 +12,7 @@ public class ParticlesManager : MonoBehaviour
 	public List<GameObject> takeTurboPlayerParent;
 	private float takeTurboPlayerDuration;
 	private Vector3 zero = Vector3.zero;
+	private Dictionary<GameObject, float> playerParticleEnableTime = new Dictionary<GameObject, float>();
 
 	[Space(20)]
 	public GameObject takeCoinPlayerPrefab;
@@ -357,6 +358,9 @@ public class ParticlesManager : MonoBehaviour
 		EventManager.EnableTurbo -= enableTurboHandler;
 		EventManager.DisableTurbo -= disableTurboHandler;
 
+		EventManager.EnableSlipSteam -= enableSlipSteamHandler;
+		EventManager.DisableSlipSteam -= disableSlipSteamHandler;
+
 		EventManager.PlayerHit -= playerHitHandler;
 		EventManager.OpponentHit -= opponentHitHandler;
 		EventManager.OpponentExplosion -= opponentExplosionHandler;
@@ -480,12 +484,17 @@ public class ParticlesManager : MonoBehaviour
 		particle.SetActive(true);
 
 		var tEnable = GameplayData.RaceTime;
+		playerParticleEnableTime[particle] = tEnable;
 		while ((GameplayData.RaceTime - tEnable) < particleDuration)
 		{
 			yield return 0;
 		}
 
-		particle.SetActive(false);
+		// A later pickup of the same particle switches it off itself
+		if (playerParticleEnableTime[particle] == tEnable)
+		{
+			particle.SetActive(false);
+		}
 	}
 
 	private IEnumerator enablePoolParticle(List<GameObject> particleInstances, Vector3 particlePos, Transform particleParent, float particleDuration)

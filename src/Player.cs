@@ -148,7 +148,7 @@ public abstract class Player : Character
     {
         if (e.SmoothPause)
         {
-            StartCoroutine(smoothPause());
+            StartCoroutine("smoothPause");
         }
         else
         {
@@ -180,7 +180,7 @@ public abstract class Player : Character
     }
     public void ResumeHandler(object sender, System.EventArgs e)
     {
-        StopCoroutine(smoothPause());
+        StopCoroutine("smoothPause");
         smoothingPause = false;
 
         rb.isKinematic = false;
@@ -406,7 +406,7 @@ public abstract class Player : Character
         if (GameplayData.RaceTime - lastCollisionTime > timeIgnoreCollisionRepeated || e.Shot != lastCollisionObj)
         {
             lastCollisionTime = GameplayData.RaceTime;
-            lastCollisionObj = gameObject;
+            lastCollisionObj = e.Shot;
 
             hit(true, false, e.Shot.transform.position, transform, 3000, 20000);
         }
@@ -654,6 +654,11 @@ public abstract class Player : Character
         }
         else
         {
+            if (forceEnd && !bounce)
+            {
+                shadow.gameObject.SetActive(true);
+                EventManager.OnRampEnd();
+            }
             rotateToTarget(20, Quaternion.LookRotation(fw));
         }
         EventManager.OnJumpEnd();

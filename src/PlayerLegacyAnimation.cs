@@ -180,7 +180,7 @@ public class PlayerLegacyAnimation : PlayerAnimation
 			
 			currentAnim = "SlipSteam";	
 			anim.CrossFade (currentAnim);
-			anim [currentAnim].speed = runSpeed;
+			anim [currentAnim].speed = slipSteamSpeed;
 		}
 	}
 

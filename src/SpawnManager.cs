@@ -522,6 +522,7 @@ public sealed class SpawnManager : MonoBehaviour
                 {
                     release(pobj);
                     removeReleasedObj(pobj);
+                    --i;
                 }               
             }
         }

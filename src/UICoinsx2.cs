@@ -11,6 +11,11 @@ public class UICoinsx2 : MonoBehaviour {
 		EventManager.EndRace += endRaceHandler;
 	}
 	
+	private void OnDestroy()
+	{
+		EventManager.EndRace -= endRaceHandler;
+	}
+	
 	private void OnEnable()
 	{
 		EventManager.DoubleScoreCoins += doubleScoreCoinsHandler;

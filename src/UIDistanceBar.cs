@@ -15,6 +15,11 @@ public class UIDistanceBar : MonoBehaviour {
 		EventManager.EndRace += endRaceHandler;
 	}
 	
+	private void OnDestroy()
+	{
+		EventManager.EndRace -= endRaceHandler;
+	}
+	
 	private void endRaceHandler(object sender, System.EventArgs e)	{
 		sprite.fillAmount = 0;
 	}

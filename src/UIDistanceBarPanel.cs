@@ -15,6 +15,10 @@ public class UIDistanceBarPanel : MonoBehaviour
 		this.panel.rightAnchor.absolute = this.leftAnchor;
 		EventManager.EndRace += new EventManager.EndRaceEventHandler(this.endRaceHandler);
 	}
+	private void OnDestroy()
+	{
+		EventManager.EndRace -= new EventManager.EndRaceEventHandler(this.endRaceHandler);
+	}
 	private void initialize()
 	{
 		this.panel = GetComponent<UIPanel>();

@@ -17,6 +17,10 @@ public class UIDistancePos : MonoBehaviour
 		this.sprite.rightAnchor.absolute = this.iniLeftAnchor + this.sizeAnchor;
 		EventManager.EndRace += new EventManager.EndRaceEventHandler(this.endRaceHandler);
 	}
+	private void OnDestroy()
+	{
+		EventManager.EndRace -= new EventManager.EndRaceEventHandler(this.endRaceHandler);
+	}
 	private void initialize()
 	{
 		this.sprite = GetComponent<UISprite>();

@@ -11,6 +11,11 @@ public class UIUpgrade : MonoBehaviour
 		EventManager.FocusPlayer += focusPlayerHandler;
 	}
 
+	void OnDestroy()
+	{
+		EventManager.FocusPlayer -= focusPlayerHandler;
+	}
+
 	private void focusPlayerHandler(object sender, FocusPlayerEventArgs e)
 	{
 		focusPlayer = e.FocusedPlayer;
