@@ -358,6 +358,11 @@ public class JobTests
 		g.Do("wait 3");
 		Assert.DoesNotContain("Coinsx2", g.Look());
 		Assert.DoesNotContain("ad shown", g.Do("click EndRace") + g.Do("wait 3"));
+		g = TestGame.With(Done, "--platform", "android");
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		AdsManagerData.Instance.iOS_admobPremiumAdUnit = "ios-premium-unit";
+		new GameObject("AdsManager").AddComponent<AdsManager>();
+		Assert.Contains("admob interstitial loaded: ios-premium-unit", g.Do("wait 0.1"));
 	}
 
 	[Fact]
