@@ -281,9 +281,12 @@ public class RuleTests
 				HttpListenerContext c;
 				try { c = http.GetContext(); } catch { return; }
 				string name = Path.GetFileName(c.Request.Url.AbsolutePath);
-				float asked = Time.time;
-				for (int i = 0; i < 300 && name == "Players.json" && Time.time < asked + 0.1f; i++) System.Threading.Thread.Sleep(10);
-				framesRan |= Time.time >= asked + 0.1f;
+				if (name == "Players.json")
+				{
+					float asked = Time.time;
+					for (int i = 0; i < 300 && Time.time < asked + 0.1f; i++) System.Threading.Thread.Sleep(10);
+					framesRan = Time.time >= asked + 0.1f;
+				}
 				string body = name == "Checkpoints.json" ? "[{\"t0\":51.0,\"t1\":50.0},{\"t0\":61.0,\"t1\":60.0}]"
 					: name == "GeneralConfig.json" ? null : File.ReadAllText(Path.Combine(dir, name));
 				c.Response.StatusCode = body == null ? 404 : 200;

@@ -74,7 +74,7 @@ namespace UnityEngine
 		public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
 		public bool IsInTransition(int layer)
 		{
-			if (next != null && Time.time > nextSet && Time.time >= nextSet + TransitionDuration) { state = next; next = null; }
+			if (next != null && Time.time >= nextSet + TransitionDuration) { state = next; next = null; }
 			return next != null && Time.time > nextSet;
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { IsInTransition(layer); return Info(state); }
