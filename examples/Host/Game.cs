@@ -37,9 +37,9 @@ public class Game
 			if (Dialog.Open != null) Dialog.Answer(false);
 			UnityEngine.Random.FixedSeed = int.Parse(Opt("seed") ?? "1");
 			Scene.Build(Opt("sheets"), Opt("direction"), Opt("static"), Opt("shots"), Opt("ramps"), Opt("signin") == "yes");
-			for (int i = 0; i < 600 && UIManager.Instance.Loading < 1f; i++) Engine.Frame(Dt);
+			// The loading's frames, and the frames after it, go on in real time while the config sheets download (20 s at the most).
+			for (int i = 0; i < 600 && UIManager.Instance.Loading < 1f; i++) { if (Engine.Awaiting) System.Threading.Thread.Sleep(16); Engine.Frame(Dt); }
 			Engine.Run(0.5f, Dt);
-			// The frames go on in real time while the config sheets download (20 s at the most).
 			for (int i = 0; i < 1200 && Engine.Awaiting; i++) { System.Threading.Thread.Sleep(16); Engine.Frame(Dt); }
 			Console.WriteLine("loaded " + Mathf.RoundToInt(UIManager.Instance.Loading * 100) + "%");
 		});
