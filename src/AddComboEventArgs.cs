@@ -3,9 +3,9 @@ public class AddComboEventArgs :  EventArgs
 {
 	private int amount;
 	
-	public AddComboEventArgs(int a)
+	public AddComboEventArgs(int amount)
 	{
-		amount = a;
+		this.amount = amount;
 	}
 	
 	public int Amount{

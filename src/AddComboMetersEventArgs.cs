@@ -5,9 +5,9 @@ public class AddComboMetersEventArgs : EventArgs {
 
 	private float score;
 	
-	public AddComboMetersEventArgs(float p)
+	public AddComboMetersEventArgs(float score)
 	{
-		score = p;
+		this.score = score;
 	}
 	
 	public float Score{

@@ -5,9 +5,9 @@ public class AddExplosionMetersEventArgs : EventArgs {
 
 	private float score;
 	
-	public AddExplosionMetersEventArgs(float p)
+	public AddExplosionMetersEventArgs(float score)
 	{
-		score = p;
+		this.score = score;
 	}
 	
 	public float Score{

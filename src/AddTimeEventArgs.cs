@@ -5,9 +5,9 @@ public class AddTimeEventArgs : EventArgs {
 
 	private float extraTime;
 	
-	public AddTimeEventArgs(float p)
+	public AddTimeEventArgs(float extraTime)
 	{
-		extraTime = p;
+		this.extraTime = extraTime;
 	}
 	
 	public float ExtraTime{

@@ -5,9 +5,9 @@ public class AddTurboMetersEventArgs : EventArgs {
 
 	private float score;
 	
-	public AddTurboMetersEventArgs(float p)
+	public AddTurboMetersEventArgs(float score)
 	{
-		score = p;
+		this.score = score;
 	}
 	
 	public float Score{

@@ -444,37 +444,37 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
         // INSTANTIATE PANELS
 
         // === LEFTER ===
-        RectTransform temporalInstatiate = (RectTransform.Instantiate(initPromotionalPanel) as RectTransform).GetComponent<RectTransform>();
-        temporalInstatiate.name = initPromotionalPanel.name;
-        temporalInstatiate.SetParent(initPromotionalPanel.parent);
-        temporalInstatiate.localScale = Vector3.one;
-        temporalInstatiate.sizeDelta = initPromotionalPanel.sizeDelta;
-        temporalInstatiate.anchoredPosition = Vector2.right * minPanelPosition;
+        RectTransform leftPanel = (RectTransform.Instantiate(initPromotionalPanel) as RectTransform).GetComponent<RectTransform>();
+        leftPanel.name = initPromotionalPanel.name;
+        leftPanel.SetParent(initPromotionalPanel.parent);
+        leftPanel.localScale = Vector3.one;
+        leftPanel.sizeDelta = initPromotionalPanel.sizeDelta;
+        leftPanel.anchoredPosition = Vector2.right * minPanelPosition;
 
         // === RIGHTER ===
-        RectTransform temporalInstatiate2 = (RectTransform.Instantiate(initPromotionalPanel) as RectTransform).GetComponent<RectTransform>();
-        temporalInstatiate2.name = initPromotionalPanel.name;
-        temporalInstatiate2.SetParent(initPromotionalPanel.parent);
-        temporalInstatiate2.localScale = Vector3.one;
-        temporalInstatiate2.sizeDelta = initPromotionalPanel.sizeDelta;
-        temporalInstatiate2.anchoredPosition = Vector2.right * (initPromotionalPanel.rect.size.x + (panelOffset) / 2);
+        RectTransform rightPanel = (RectTransform.Instantiate(initPromotionalPanel) as RectTransform).GetComponent<RectTransform>();
+        rightPanel.name = initPromotionalPanel.name;
+        rightPanel.SetParent(initPromotionalPanel.parent);
+        rightPanel.localScale = Vector3.one;
+        rightPanel.sizeDelta = initPromotionalPanel.sizeDelta;
+        rightPanel.anchoredPosition = Vector2.right * (initPromotionalPanel.rect.size.x + (panelOffset) / 2);
 
         // SET ELEMENTS       
 
         // ADD PANELS IN PANELS LIST
-        panelsList.Add(temporalInstatiate);
+        panelsList.Add(leftPanel);
         panelsList.Add(initPromotionalPanel);
-        panelsList.Add(temporalInstatiate2);
+        panelsList.Add(rightPanel);
 
         // ADD INIT POSITIONS
-        panelsInitPositions.Add(temporalInstatiate.anchoredPosition);
+        panelsInitPositions.Add(leftPanel.anchoredPosition);
         panelsInitPositions.Add(initPromotionalPanel.anchoredPosition);
-        panelsInitPositions.Add(temporalInstatiate2.anchoredPosition);
+        panelsInitPositions.Add(rightPanel.anchoredPosition);
 
         // ADD BEFORE MOVE POSITIONS
-        beforeMovePanelPositions.Add(temporalInstatiate, Vector2.zero);
+        beforeMovePanelPositions.Add(leftPanel, Vector2.zero);
         beforeMovePanelPositions.Add(initPromotionalPanel, Vector2.zero);
-        beforeMovePanelPositions.Add(temporalInstatiate2, Vector2.zero);
+        beforeMovePanelPositions.Add(rightPanel, Vector2.zero);
 
         // INIT LOOK VARS
         panelsDistance = (panelsList[1].anchoredPosition.x - panelsList[0].anchoredPosition.x);
@@ -563,19 +563,19 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
         // ASC SORT BY LEFT POSITIONT
         panelsList.Sort(ComparePanelsOrder);
 
-        CarouselPanelViewUnityUI temporalView;
-        int temporalDataIndex = 0;
+        CarouselPanelViewUnityUI view;
+        int dataIndex = 0;
         for (int i = 0; i < panelsList.Count; i++)
         {
-            temporalDataIndex = Mod(panelIndex + i, promotions.Count);
+            dataIndex = Mod(panelIndex + i, promotions.Count);
 
             // ASSIGNING VALUES
-            temporalView = panelsList[i].GetComponent<CarouselPanelViewUnityUI>();
-            temporalView.icon.texture = promotions[temporalDataIndex].icon;
-            temporalView.image.texture = promotions[temporalDataIndex].image;
-            temporalView.order = promotions[temporalDataIndex].order;
-            temporalView.url = promotions[temporalDataIndex].url;
-            temporalView.title = promotions[temporalDataIndex].title;
+            view = panelsList[i].GetComponent<CarouselPanelViewUnityUI>();
+            view.icon.texture = promotions[dataIndex].icon;
+            view.image.texture = promotions[dataIndex].image;
+            view.order = promotions[dataIndex].order;
+            view.url = promotions[dataIndex].url;
+            view.title = promotions[dataIndex].title;
         }
     }
 

@@ -94,27 +94,27 @@ public abstract class Character : MonoBehaviour
 
 	protected Lane closestLane ()
 	{
-		Lane newLane = Lane.Left;
+		Lane closest = Lane.Left;
 		float dist = Mathf.Abs (rb.position.x - Lane.Left.Pos);
 		
 		if (Mathf.Abs (rb.position.x - Lane.MiddleLeft.Pos) < dist) {
 			dist = Mathf.Abs (rb.position.x - Lane.MiddleLeft.Pos);
-			newLane = Lane.MiddleLeft;
+			closest = Lane.MiddleLeft;
 		}
 		if (Mathf.Abs (rb.position.x - Lane.Middle.Pos) < dist) {
 			dist = Mathf.Abs (rb.position.x - Lane.Middle.Pos);
-			newLane = Lane.Middle;
+			closest = Lane.Middle;
 		}
 		if (Mathf.Abs (rb.position.x - Lane.MiddleRight.Pos) < dist) {
 			dist = Mathf.Abs (rb.position.x - Lane.MiddleRight.Pos);
-			newLane = Lane.MiddleRight;
+			closest = Lane.MiddleRight;
 		}
 		if (Mathf.Abs (rb.position.x - Lane.Right.Pos) < dist) {
 			dist = Mathf.Abs (rb.position.x - Lane.Right.Pos);
-			newLane = Lane.Right;
+			closest = Lane.Right;
 		}
 		
-		return newLane;
+		return closest;
 	}
 	
 	protected void forceChangeLane (Lane lane)
@@ -151,8 +151,8 @@ public abstract class Character : MonoBehaviour
 	protected void updateLane (ref Vector3 force)
 	{	
 		float deltaLane = newLane.Pos - rb.position.x;
-		bool canChangeLane = Mathf.Abs (deltaLane) < deltaOnLane;
-		if (canChangeLane) {
+		bool reachedNewLane = Mathf.Abs (deltaLane) < deltaOnLane;
+		if (reachedNewLane) {
 			currentLane = newLane;
 			force.x = 0.0f;
 		} else {

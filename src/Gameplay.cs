@@ -55,7 +55,7 @@ public sealed class Gameplay : MonoBehaviour {
         EventManager.TakeTurbo += takeTurboHandler;
         EventManager.AddCombo += addComboHandler;
         EventManager.PlayerHit += playerHitHandler;
-        EventManager.OpponentExplosion += opponentExplosion;
+        EventManager.OpponentExplosion += opponentExplosionHandler;
         EventManager.SaveMe += saveMeHandler;
         EventManager.DeadEnd += deadEndHandler;
         EventManager.PauseSaveMeTimer += pauseSaveMeTimerHandler;
@@ -75,7 +75,7 @@ public sealed class Gameplay : MonoBehaviour {
         EventManager.TakeTurbo -= takeTurboHandler;
         EventManager.AddCombo -= addComboHandler;
         EventManager.PlayerHit -= playerHitHandler;
-        EventManager.OpponentExplosion -= opponentExplosion;
+        EventManager.OpponentExplosion -= opponentExplosionHandler;
         EventManager.SaveMe -= saveMeHandler;
         EventManager.DeadEnd -= deadEndHandler;
         EventManager.PauseSaveMeTimer -= pauseSaveMeTimerHandler;
@@ -215,7 +215,7 @@ public sealed class Gameplay : MonoBehaviour {
     {
         return GameplayData.RaceTime > GameplayData.CheckpointTime && !GameplayData.IsTurboEnabled;
     }
-    void opponentExplosion(object sender, OpponentExplosionEventArgs e)
+    void opponentExplosionHandler(object sender, OpponentExplosionEventArgs e)
     {
         if(e.OtherIsPlayer)
             addExplosionsMeters(GameplayData.AddMetersExplosion);
@@ -581,18 +581,18 @@ public sealed class Gameplay : MonoBehaviour {
                 EventManager.OnAddSlipSteam();
             }
             
-            int tempComboAmount = e.Amount;
-            if(GameplayData.ComboAmount + tempComboAmount >= GameplayData.MaxCombos) {
-                tempComboAmount = GameplayData.MaxCombos - GameplayData.ComboAmount;
+            int addedCombos = e.Amount;
+            if(GameplayData.ComboAmount + addedCombos >= GameplayData.MaxCombos) {
+                addedCombos = GameplayData.MaxCombos - GameplayData.ComboAmount;
             }
-            GameplayData.ComboAmount += tempComboAmount;
+            GameplayData.ComboAmount += addedCombos;
             if(GameplayData.ComboAmount > highestCombo) {
                 highestCombo = GameplayData.ComboAmount;
             }
             comboTime = GameplayData.RaceTime;
             
             addComboMeters(GameplayData.AddMetersCombo);
-            if (tempComboAmount == 1 && GameplayData.ComboAmount % GameplayData.NumCombosAddTime == 0) {
+            if (addedCombos == 1 && GameplayData.ComboAmount % GameplayData.NumCombosAddTime == 0) {
                 addExtraTime(GameplayData.AddTimeCombos);
                 EventManager.OnAddTime(GameplayData.AddTimeCombos);
             }

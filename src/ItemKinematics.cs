@@ -10,7 +10,7 @@ public sealed class ItemKinematics : MonoBehaviour
 	void OnEnable()
 	{
 		EventManager.SpawnItem += new EventManager.SpawnItemEventHandler(startRunningHandler);
-		EventManager.EndRace += new EventManager.EndRaceEventHandler(endRunningHandler);
+		EventManager.EndRace += new EventManager.EndRaceEventHandler(endRaceHandler);
 		EventManager.RaceTimeOut += new EventManager.RaceTimeOutEventHandler(raceTimeOutHandler);
 		EventManager.AbortRaceTimeOut += new EventManager.AbortRaceTimeOutEventHandler(abortRaceTimeOutHandler);
 		EventManager.SaveMe += new EventManager.SaveMeEventHandler(saveMeHandler);
@@ -19,7 +19,7 @@ public sealed class ItemKinematics : MonoBehaviour
 	void OnDisable()
 	{
 		EventManager.SpawnItem -= new EventManager.SpawnItemEventHandler(startRunningHandler);
-		EventManager.EndRace -= new EventManager.EndRaceEventHandler(endRunningHandler);
+		EventManager.EndRace -= new EventManager.EndRaceEventHandler(endRaceHandler);
 		EventManager.RaceTimeOut -= new EventManager.RaceTimeOutEventHandler(raceTimeOutHandler);
 		EventManager.AbortRaceTimeOut -= new EventManager.AbortRaceTimeOutEventHandler(abortRaceTimeOutHandler);
 		EventManager.SaveMe -= new EventManager.SaveMeEventHandler(saveMeHandler);
@@ -35,7 +35,7 @@ public sealed class ItemKinematics : MonoBehaviour
 		running = true;
 	}
 
-	private void endRunningHandler(object sender, System.EventArgs e)
+	private void endRaceHandler(object sender, System.EventArgs e)
 	{
 		smoothStopping = false;
 		smoothResuming = false;

@@ -11,7 +11,7 @@ public class ItemSlipsteam : MonoBehaviour
 	private string animName;
 	private Material mat;
 
-	private Coroutine delayRewindItemSlipsteam;	// In Js we "Hang Up" during rewind, in C// we need a coroutine
+	private Coroutine delayRewindCoroutine;	// In Js we "Hang Up" during rewind, in C# we need a coroutine
 
 	private void OnEnable()
 	{
@@ -80,8 +80,8 @@ public class ItemSlipsteam : MonoBehaviour
 			UpdateMaterial(true);
 
 			// In Js we "Hang Up" during rewind, in C# we need a coroutine
-			if (delayRewindItemSlipsteam != null) StopCoroutine(delayRewindItemSlipsteam);
-			delayRewindItemSlipsteam = StartCoroutine(delayrewindItemSlipsteam());
+			if (delayRewindCoroutine != null) StopCoroutine(delayRewindCoroutine);
+			delayRewindCoroutine = StartCoroutine(delayrewindItemSlipsteam());
 		}
 	}
 
@@ -107,10 +107,10 @@ public class ItemSlipsteam : MonoBehaviour
 
 	private void resetItemSlipsteamAnim()
 	{
-		if (delayRewindItemSlipsteam != null)
+		if (delayRewindCoroutine != null)
 		{
-			StopCoroutine(delayRewindItemSlipsteam);
-			delayRewindItemSlipsteam = null;
+			StopCoroutine(delayRewindCoroutine);
+			delayRewindCoroutine = null;
 		}
 
 		anim.Rewind(animName);

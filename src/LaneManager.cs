@@ -39,7 +39,7 @@ public sealed class LaneManager : MonoBehaviour
 
 		EventManager.NextLane += new EventManager.NextLaneEventHandler (nextLaneHandler);
 
-		EventManager.InitializeOpponent += new EventManager.OnInitializeOpponentHandler (initializeOpponent);
+		EventManager.InitializeOpponent += new EventManager.OnInitializeOpponentHandler (initializeOpponentHandler);
 	}
 	
 	private void removeListeners ()
@@ -52,7 +52,7 @@ public sealed class LaneManager : MonoBehaviour
 
 		EventManager.NextLane -= new EventManager.NextLaneEventHandler (nextLaneHandler);
 
-		EventManager.InitializeOpponent -= new EventManager.OnInitializeOpponentHandler (initializeOpponent);
+		EventManager.InitializeOpponent -= new EventManager.OnInitializeOpponentHandler (initializeOpponentHandler);
 	}
 
 	void startRaceHandler (object sender, StartRaceEventArgs e)
@@ -65,7 +65,7 @@ public sealed class LaneManager : MonoBehaviour
 		EventManager.OnPlayerChangeLane (nextLane (GameplayData.Player.NewLane, e.InputAction));
 	}
 
-	void initializeOpponent (object sender, InitializeOpponentEventArgs e)
+	void initializeOpponentHandler (object sender, InitializeOpponentEventArgs e)
 	{
 		opponentChangeLaneTimeMin = e.TimeMin;
 		opponentChangeLaneTimeMax = e.TimeMax;

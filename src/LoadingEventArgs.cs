@@ -5,9 +5,9 @@ public class LoadingEventArgs : System.EventArgs
 {
     private float progress;
 
-    public LoadingEventArgs (float p)
+    public LoadingEventArgs (float progress)
     {
-        this.progress = p;
+        this.progress = progress;
     }
 
     public float Progress

@@ -4,9 +4,9 @@ public class OpponentShotEventArgs : System.EventArgs
 {
     private Transform particleParent;
 
-    public OpponentShotEventArgs(Transform p)
+    public OpponentShotEventArgs(Transform particleParent)
     {
-        this.particleParent = p;
+        this.particleParent = particleParent;
     }
 
     public Transform ParticleParent

@@ -326,15 +326,15 @@ public abstract class Player : Character
 
         rb.AddForce(force, ForceMode.VelocityChange);
 
-        Vector3 rotForce = new Vector3(rb.velocity.x * rotCoef, 0, 1);
-        rb.MoveRotation(Quaternion.LookRotation(rotForce));
+        Vector3 lookDir = new Vector3(rb.velocity.x * rotCoef, 0, 1);
+        rb.MoveRotation(Quaternion.LookRotation(lookDir));
     }
     protected override void updateForward(ref Vector3 force)
     {
         if (rb.velocity.z <= targetSpeed)
         {
-            float accelPlayerFw = IsChangingLane() ? accelChangeLaneFactorZ : 1;
-            force.z = accelFw * accelPlayerFw * Time.fixedDeltaTime;
+            float accelFactor = IsChangingLane() ? accelChangeLaneFactorZ : 1;
+            force.z = accelFw * accelFactor * Time.fixedDeltaTime;
         }
         else if (rb.velocity.z >= targetSpeed + 1)
         {
@@ -425,8 +425,8 @@ public abstract class Player : Character
             float forceDirZ = -Mathf.Abs(magnitudeZ);
             rb.AddForce(forceDirX * right + forceDirZ * fw, ForceMode.Impulse);
 
-            Lane newLane = onNextLane(currentLane, leftHit ? InputAction.Left : InputAction.Right);
-            StartCoroutine(hitChangeLane(newLane));
+            Lane laneAfterHit = onNextLane(currentLane, leftHit ? InputAction.Left : InputAction.Right);
+            StartCoroutine(hitChangeLane(laneAfterHit));
         }
         if (jump == true)
         {

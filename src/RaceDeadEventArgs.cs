@@ -5,9 +5,9 @@ public class RaceDeadEventArgs : System.EventArgs
 {
 	private float cowntDown;
 
-	public RaceDeadEventArgs (float c)
+	public RaceDeadEventArgs (float cowntDown)
 	{
-		this.cowntDown = c;
+		this.cowntDown = cowntDown;
 	}
 
     public float CowntDown 

@@ -6,10 +6,10 @@ public class SelectToPlayEventArgs : System.EventArgs
 	private int selectedPlayer;
 	private float waitTime;
 
-    public SelectToPlayEventArgs (int player, float t)
+    public SelectToPlayEventArgs (int player, float waitTime)
     {
 		this.selectedPlayer = player;
-		this.waitTime = t;
+		this.waitTime = waitTime;
     }
 
     public int SelectedPlayer

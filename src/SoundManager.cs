@@ -88,7 +88,7 @@ public class SoundManager : MonoBehaviour
 		EventManager.TutorialCowntDown += tutorialCowntDownHandler;
 		EventManager.RaceDead += raceDeadHandler;
 		EventManager.EndScoreCounting += endScoreCountingHandler;
-		EventManager.DeadEnd += deadTimeExceededHandler;
+		EventManager.DeadEnd += deadEndHandler;
 		EventManager.UnSuspend += unSuspendHandler;
 		EventManager.UnlockPlayer += unlockPlayerHandler;
 		EventManager.UnlockAll += unlockAllHandler;
@@ -123,7 +123,7 @@ public class SoundManager : MonoBehaviour
 		EventManager.TutorialCowntDown -= tutorialCowntDownHandler;
 		EventManager.RaceDead -= raceDeadHandler;
 		EventManager.EndScoreCounting -= endScoreCountingHandler;
-		EventManager.DeadEnd -= deadTimeExceededHandler;
+		EventManager.DeadEnd -= deadEndHandler;
 		EventManager.UnSuspend -= unSuspendHandler;
 		EventManager.UnlockPlayer -= unlockPlayerHandler;
 		EventManager.UnlockAll -= unlockAllHandler;
@@ -238,7 +238,7 @@ public class SoundManager : MonoBehaviour
 		scoreCoroutines.Clear();
 	}
 
-	private void deadTimeExceededHandler(System.Object sender, EventArgs e)
+	private void deadEndHandler(System.Object sender, EventArgs e)
 	{
 		stop(saveMe);
 		scoreCoroutines.Add(StartCoroutine(playDelayedScore(score, 0.2f)));

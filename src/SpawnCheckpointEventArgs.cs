@@ -2,14 +2,14 @@ using System;
 
 public class SpawnCheckpointEventArgs : System.EventArgs
 {
-	private float score;
+	private float pos;
 
-	public SpawnCheckpointEventArgs (float p)
+	public SpawnCheckpointEventArgs (float pos)
 	{
-        this.score = p;
+        this.pos = pos;
 	}
 
-    public float Score {
-        get { return score; }
+    public float Pos {
+        get { return pos; }
     }
 }

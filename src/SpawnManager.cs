@@ -423,7 +423,7 @@ public sealed class SpawnManager : MonoBehaviour
         spawn(getSpawnObj(PoolObjType.RampCoin), spawnPos - 3f, 0f, ref nextPos, spawnLane);
     }
 
-    private Lane spawn(SpawnObj spawnObj, float spawnPos, float spawnHeight, ref float lastSpawnPos, Lane forceSpawnLane = null)
+    private Lane spawn(SpawnObj spawnObj, float spawnPos, float spawnHeight, ref float lastPos, Lane forceSpawnLane = null)
     {
         PoolObj pobj = null;
         pobj = onAskForFreeObj(spawnObj.type);
@@ -453,7 +453,7 @@ public sealed class SpawnManager : MonoBehaviour
 
             spawnedObjs.Add(pobj);
 
-            lastSpawnPos = spawnPos;
+            lastPos = spawnPos;
 
             return spawnLane;            
         }

@@ -22,15 +22,15 @@ public class Theme {
 	}
 	
 	public Block GetFreeBlock() {
-		int num = UnityEngine.Random.Range(0, blocks.Count);
+		int startIndex = UnityEngine.Random.Range(0, blocks.Count);
 		int i;
-		for (i = num ; i < blocks.Count ; i++) {
+		for (i = startIndex ; i < blocks.Count ; i++) {
 			if (blocks[i].Free) {
 				return blocks[i];
 			}
 		}
 		
-		for (i = 0 ; i < num ; i++) {
+		for (i = 0 ; i < startIndex ; i++) {
 			if (blocks[i].Free) {
 				return blocks[i];
 			}

@@ -164,13 +164,13 @@ public class Tutorial : MonoBehaviour
 			distStop = (GameplayData.PlayerInd == 0 || GameplayData.PlayerInd == 1) ? distNearStop_PlayerSlow : distNearStop_PlayerFast;
 		}
 		
-		RaycastHit hit1;
+		RaycastHit hit;
 		Vector3 playerPos = GameplayData.Player.transform.position + fw * (playerCol.center.z + playerCol.size.z * 2f) + Vector3.up * .5f;
-		LayerMask onlyForward = 1 << opponentLayer;
+		LayerMask opponentMask = 1 << opponentLayer;
 		
-		if (Physics.Raycast(playerPos, fw, out hit1, distStop, onlyForward) && lastOpponentID != hit1.collider.GetInstanceID())
+		if (Physics.Raycast(playerPos, fw, out hit, distStop, opponentMask) && lastOpponentID != hit.collider.GetInstanceID())
 		{
-			lastOpponentID = hit1.collider.GetInstanceID();
+			lastOpponentID = hit.collider.GetInstanceID();
 			return true;
 		}
 		

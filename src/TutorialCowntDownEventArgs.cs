@@ -5,9 +5,9 @@ public class TutorialCowntDownEventArgs : System.EventArgs
 {
 	private float cowntDown;
 
-	public TutorialCowntDownEventArgs (float c)
+	public TutorialCowntDownEventArgs (float cowntDown)
 	{
-		this.cowntDown = c;
+		this.cowntDown = cowntDown;
 	}
 
 	public float CowntDown 

@@ -3,17 +3,17 @@ using UnityEngine;
 public class UILabelOnButton : MonoBehaviour
 {
 	private UILabel myLabel;
-	private UIButton myFriend;
+	private UIButton parentButton;
 	private Color disabledColor = new Color(0.6f, 0.6f, 0.6f, 1);
 	
 	void Start()
 	{
 		this.myLabel = GetComponent<UILabel>();
-		this.myFriend = this.transform.parent.GetComponent<UIButton>();
+		this.parentButton = this.transform.parent.GetComponent<UIButton>();
 	}
 	void Update()
 	{
-		if(this.myFriend.enabled)
+		if(this.parentButton.enabled)
 		{
 			this.myLabel.color = Color.white;
 		}

@@ -22,8 +22,8 @@ public class UISpeedParameterPanel : MonoBehaviour {
 		if(!initialized){ 
 			init();
 		}			
-		float inc = (CoreConfig.Instance.players[e.FocusedPlayer].speed.SpeedPlayerUpgraded - minValue)/(maxValue - minValue);		
-		panel.rightAnchor.absolute = panel.leftAnchor.absolute + Mathf.RoundToInt(inc * diffAnchor);
+		float fraction = (CoreConfig.Instance.players[e.FocusedPlayer].speed.SpeedPlayerUpgraded - minValue)/(maxValue - minValue);		
+		panel.rightAnchor.absolute = panel.leftAnchor.absolute + Mathf.RoundToInt(fraction * diffAnchor);
 	}
 	
 	private void init(){

@@ -3,15 +3,15 @@ using UnityEngine;
 public class UISpriteOnButton : MonoBehaviour {
 
 	private UISprite mySprite;
-	private UIButton myFriend;
+	private UIButton parentButton;
 	
 	void Start () {
 		mySprite = GetComponent<UISprite>();
-		myFriend = transform.parent.GetComponent<UIButton>();
+		parentButton = transform.parent.GetComponent<UIButton>();
 	}
 
 	void Update () {
-		if(myFriend.enabled){
+		if(parentButton.enabled){
 			mySprite.color = Color.white;
 		} else {
 			mySprite.color = Color.grey;

@@ -26,13 +26,13 @@ public class WheelSelection : MonoBehaviour
     private void addEventListeners()
     {
         EventManager.SelectToPlay += selectToPlayHandler;
-        EventManager.EndRace += endRunningHandler;
+        EventManager.EndRace += endRaceHandler;
     }
 
     private void removeEventListeners()
     {
         EventManager.SelectToPlay -= selectToPlayHandler;
-        EventManager.EndRace -= endRunningHandler;
+        EventManager.EndRace -= endRaceHandler;
     }
 
     private void initSelection()
@@ -44,7 +44,7 @@ public class WheelSelection : MonoBehaviour
     {
         selectionSprint = true;
     }
-    private void endRunningHandler(object sender, System.EventArgs e)
+    private void endRaceHandler(object sender, System.EventArgs e)
     {
         initSelection();
     }
