@@ -444,7 +444,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
         // INSTANTIATE PANELS
 
         // === LEFTER ===
-        RectTransform leftPanel = (RectTransform.Instantiate(initPromotionalPanel) as RectTransform).GetComponent<RectTransform>();
+        RectTransform leftPanel = Instantiate(initPromotionalPanel);
         leftPanel.name = initPromotionalPanel.name;
         leftPanel.SetParent(initPromotionalPanel.parent);
         leftPanel.localScale = Vector3.one;
@@ -452,12 +452,12 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
         leftPanel.anchoredPosition = Vector2.right * minPanelPosition;
 
         // === RIGHTER ===
-        RectTransform rightPanel = (RectTransform.Instantiate(initPromotionalPanel) as RectTransform).GetComponent<RectTransform>();
+        RectTransform rightPanel = Instantiate(initPromotionalPanel);
         rightPanel.name = initPromotionalPanel.name;
         rightPanel.SetParent(initPromotionalPanel.parent);
         rightPanel.localScale = Vector3.one;
         rightPanel.sizeDelta = initPromotionalPanel.sizeDelta;
-        rightPanel.anchoredPosition = Vector2.right * (initPromotionalPanel.rect.size.x + (panelOffset) / 2);
+        rightPanel.anchoredPosition = Vector2.right * maxPanelPosition;
 
         // SET ELEMENTS       
 

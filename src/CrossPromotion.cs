@@ -43,7 +43,7 @@ public class CrossPromotion : MonoBehaviour {
 	void initCrossPromotion(){
 		DisableCrossPromotion();
 
-		ParseInitializeBehaviour parse = gameObject.AddComponent<ParseInitializeBehaviour>();
+		gameObject.AddComponent<ParseInitializeBehaviour>();
 		ParseClient.Initialize ("YOUR_PARSE_APPLICATION_ID", string.Empty, "https://parse.example/parse/");
 		DownloadCrossPromotion();
 	}

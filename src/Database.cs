@@ -44,7 +44,7 @@ public class Database : MonoBehaviour {
 	}
 
 	public static bool LoadTutorialDone(){
-		return PlayerPrefs.GetInt("TutorialDone", 0) == 0 ? false : true;
+		return PlayerPrefs.GetInt("TutorialDone", 0) != 0;
 	}
 
 	public static void SaveFirstRaceDone(bool done){
@@ -53,7 +53,7 @@ public class Database : MonoBehaviour {
 	}
 
 	public static bool LoadFirstRaceDone(){
-		return PlayerPrefs.GetInt("FirstRaceDone", 0) == 0 ? false : true;
+		return PlayerPrefs.GetInt("FirstRaceDone", 0) != 0;
 	}
 
 	public static void SaveSound(bool soundEnabled){
@@ -62,7 +62,7 @@ public class Database : MonoBehaviour {
 	}
 	
 	public static bool LoadSound(){
-		return PlayerPrefs.GetInt("SoundOptionUser", 1) == 0 ? false : true;
+		return PlayerPrefs.GetInt("SoundOptionUser", 1) != 0;
 	}
 
 	public static bool AllPlayersBought() {
@@ -80,7 +80,7 @@ public class Database : MonoBehaviour {
 	}
 
 	public static bool LoadNoAds(){
-		return PlayerPrefs.GetInt("NoAdsPurchaseDone", 0) == 0 ? false : true;
+		return PlayerPrefs.GetInt("NoAdsPurchaseDone", 0) != 0;
 	}
 
 	public static void SaveUnlockAll(bool bought){
@@ -89,7 +89,7 @@ public class Database : MonoBehaviour {
 	}
 
 	public static bool LoadUnlockAll(){
-		return PlayerPrefs.GetInt("UnlockAllPurchaseDone", 0) == 0 ? false : true;
+		return PlayerPrefs.GetInt("UnlockAllPurchaseDone", 0) != 0;
 	}
 
 	public static void SaveUnlockPlayer(int player, bool bought){
@@ -98,7 +98,7 @@ public class Database : MonoBehaviour {
 	}
 
 	public static bool LoadUnlockPlayer(int player){
-		return PlayerPrefs.GetInt("Player_" + player, 0) == 0 ? false : true;
+		return PlayerPrefs.GetInt("Player_" + player, 0) != 0;
 	}
 
 	private static bool showingLeaderboard;

@@ -327,8 +327,7 @@ public class GoogleDatabase : MonoBehaviour {
 	
 	private void readDatabaseCamera(JsonArray database)
 	{
-		JsonNode readNode;
-		readNode = database[0];
+		JsonNode readNode = database[0];
 		
 		CameraFollow cameraFollowScript = Camera.main.GetComponent<CameraFollow>();
 		cameraFollowScript.distToPlayerDefault = (float)readNode["dist_default"];
@@ -363,8 +362,7 @@ public class GoogleDatabase : MonoBehaviour {
 
 	private void readDatabaseOpponent(JsonArray database)
 	{
-		JsonNode readNode;
-		readNode = database[0];
+		JsonNode readNode = database[0];
 
 		EventManager.OnInitializeOpponent((float)readNode["change_lane_time_min"],
 		                                  (float)readNode["change_lane_time_max"],

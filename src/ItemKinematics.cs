@@ -81,9 +81,7 @@ public sealed class ItemKinematics : MonoBehaviour
 	
 	private void updatePos()
 	{
-		Vector3 newPos = transform.position;
-		newPos = updateForwardPos(newPos);
-		transform.position = newPos;
+		transform.position = updateForwardPos(transform.position);
 	}
 	
 	private Vector3 updateForwardPos(Vector3 currentPos)

@@ -6,7 +6,7 @@ public sealed class LaneManager : MonoBehaviour
 	public float opponentChangeLaneTimeMin = 3.0f;
 	// Seconds
 	public float opponentChangeLaneTimeMax = 5.0f;
-	[RangeAttribute(0,1000)]
+	[Range(0,1000)]
 	public int opponentChangeLaneOdds = 12;
 	private float opponentChangeLaneTime;
 

@@ -98,7 +98,7 @@ public class ParticlesManager : MonoBehaviour
 	{
 		for (int pi = 0; pi < takeTurboPlayerParent.Count; pi++)
 		{
-			GameObject particle = (GameObject)Instantiate(takeTurboPlayerPrefab);
+			GameObject particle = Instantiate(takeTurboPlayerPrefab);
 			particle.transform.parent = takeTurboPlayerParent[pi].transform;
 			particle.transform.localPosition = zero;
 		}
@@ -106,7 +106,7 @@ public class ParticlesManager : MonoBehaviour
 
 		for (int pi = 0; pi < takeCoinPlayerParent.Count; pi++)
 		{
-			GameObject particle = (GameObject)Instantiate(takeCoinPlayerPrefab);
+			GameObject particle = Instantiate(takeCoinPlayerPrefab);
 			particle.transform.parent = takeCoinPlayerParent[pi].transform;
 			particle.transform.localPosition = zero;
 		}
@@ -116,7 +116,7 @@ public class ParticlesManager : MonoBehaviour
 		{
 			for (int pi = 0; pi < turboPlayerFrontParent.Count; pi++)
 			{
-				GameObject particle = (GameObject)Instantiate(turboPlayerFrontPrefab);
+				GameObject particle = Instantiate(turboPlayerFrontPrefab);
 				particle.transform.parent = turboPlayerFrontParent[pi].transform;
 				particle.transform.localPosition = zero;
 			}
@@ -124,7 +124,7 @@ public class ParticlesManager : MonoBehaviour
 
 		for (int pi = 0; pi < fallPlayerParent.Count; pi++)
 		{
-			GameObject particle = (GameObject)Instantiate(fallPlayerPrefab);
+			GameObject particle = Instantiate(fallPlayerPrefab);
 			particle.transform.parent = fallPlayerParent[pi].transform;
 			particle.transform.localPosition = zero;
 		}
@@ -132,7 +132,7 @@ public class ParticlesManager : MonoBehaviour
 
 		for (int pi = 0; pi < immunePlayerParent.Count; pi++)
 		{
-			GameObject particle = (GameObject)Instantiate(immunePlayerPrefab);
+			GameObject particle = Instantiate(immunePlayerPrefab);
 			particle.transform.parent = immunePlayerParent[pi].transform;
 			particle.transform.localPosition = zero;
 		}
@@ -140,7 +140,7 @@ public class ParticlesManager : MonoBehaviour
 
 		for (int pi = 0; pi < turboPlayerBackParent.Count; pi++)
 		{
-			GameObject particle = (GameObject)Instantiate(turboPlayerBackPrefab);
+			GameObject particle = Instantiate(turboPlayerBackPrefab);
 			particle.transform.parent = turboPlayerBackParent[pi].transform;
 			particle.transform.localPosition = zero;
 		}
@@ -149,7 +149,7 @@ public class ParticlesManager : MonoBehaviour
 		{
 			for (int pi = 0; pi < comboPlayerFrontParent.Count; pi++)
 			{
-				GameObject particle = (GameObject)Instantiate(comboPlayersFrontPrefab);
+				GameObject particle = Instantiate(comboPlayersFrontPrefab);
 				particle.transform.parent = comboPlayerFrontParent[pi].transform;
 				particle.transform.localPosition = zero;
 			}
@@ -157,7 +157,7 @@ public class ParticlesManager : MonoBehaviour
 
 		for (int pi = 0; pi < comboPlayerBackParent.Count; pi++)
 		{
-			GameObject particle = (GameObject)Instantiate(comboPlayerBackPrefab);
+			GameObject particle = Instantiate(comboPlayerBackPrefab);
 			particle.transform.parent = comboPlayerBackParent[pi].transform;
 			particle.transform.localPosition = zero;
 		}
@@ -193,7 +193,7 @@ public class ParticlesManager : MonoBehaviour
 
 	private void instantiateSingle(GameObject prefab, out GameObject instance)
 	{
-		instance = (GameObject)Instantiate(prefab);
+		instance = Instantiate(prefab);
 		instance.name = prefab.name + "_1";
 	}
 
@@ -202,7 +202,7 @@ public class ParticlesManager : MonoBehaviour
 		instances = new List<GameObject>();
 		for (int pi = 0; pi < amount; pi++)
 		{
-			instances.Add((GameObject)Instantiate(prefab));
+			instances.Add(Instantiate(prefab));
 			instances[pi].name = prefab.name + "_" + (pi + 1);
 		}
 	}

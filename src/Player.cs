@@ -65,9 +65,6 @@ public abstract class Player : Character
     private int rampLayer;
 
 
-    protected Player()
-    {
-    }
     private void Awake()
     {
         opponentLayer = LayerMask.NameToLayer("Opponent");

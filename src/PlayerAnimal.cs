@@ -2,7 +2,4 @@ using UnityEngine;
 
 public class PlayerAnimal : Player
 {
-    public PlayerAnimal()
-    {
-    } 
 }

@@ -11,9 +11,6 @@ public sealed class PlayerInput : MonoBehaviour
     private float inputBeganT;
     private float deltaSensitive;
 
-    public PlayerInput()
-    {            
-    }
     private void OnEnable()
     {
         addListeners();

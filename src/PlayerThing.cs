@@ -2,7 +2,4 @@ using UnityEngine;
 
 public class PlayerThing : Player
 {
-    public PlayerThing()
-    {
-    }
 }

@@ -2,7 +2,4 @@ using UnityEngine;
 
 public class PlayerVehicle : Player
 {
-    public PlayerVehicle()
-    {
-    }
 }

@@ -140,9 +140,7 @@ public sealed class PoolManager : MonoBehaviour
 
 	private PoolObj getFreeObj(PoolObjType type)
 	{
-		Pool pool = null;
-		
-		if (poolsByType.TryGetValue(type, out pool))
+		if (poolsByType.TryGetValue(type, out Pool pool))
 		{
 			PoolObj pobj = pool.GetFreeObj();
 			

@@ -293,7 +293,7 @@ public sealed class SpawnManager : MonoBehaviour
                 return spawnList[i].NextSpawnPos + spawnDist + checkpointEndOffset;
         }
 
-        return default(float);
+        return 0f;
     }
 
     private void initAfterIgnore()
@@ -425,8 +425,7 @@ public sealed class SpawnManager : MonoBehaviour
 
     private Lane spawn(SpawnObj spawnObj, float spawnPos, float spawnHeight, ref float lastPos, Lane forceSpawnLane = null)
     {
-        PoolObj pobj = null;
-        pobj = onAskForFreeObj(spawnObj.type);
+        PoolObj pobj = onAskForFreeObj(spawnObj.type);
 
         if(pobj != null)
         {
@@ -650,7 +649,7 @@ public class SpawnObj
     {
         this.type = type;
         this.priority = priority;
-        this.ignore = ignore == 0 ? false : true;
+        this.ignore = ignore != 0;
         this.startDistMin_F = startDistMin_F;
         this.startDistMax_F = startDistMax_F;
         this.endDistMin_F = endDistMin_F;

@@ -121,12 +121,10 @@ public sealed class TrackGenerator : MonoBehaviour {
 	}
 	
 	private ThemeData.PrefabData getPrefab(ThemeId themeID) {
-		int idx = 0;
 		for (int i = 0 ; i < themeList.Count ; i++) {
 			ThemeData themeData = themeList[i];
 			if (themeData.themeID == themeID) {
-				idx = UnityEngine.Random.Range(0, themeData.prefabs.Count);
-				return themeData.prefabs[idx];
+				return themeData.prefabs[UnityEngine.Random.Range(0, themeData.prefabs.Count)];
 			}
 		}
 		

@@ -145,7 +145,6 @@ public sealed class TrackManager : MonoBehaviour {
 			
 			oldNode.next = null;
 			oldNode.block = null;
-			oldNode = null;
 			
 			return true;
 		}

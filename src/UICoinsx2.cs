@@ -3,9 +3,6 @@ using UnityEngine;
 public class UICoinsx2 : MonoBehaviour {
 	
 	
-	public UICoinsx2() {
-	}
-	
 	private void Awake()
 	{
 		EventManager.EndRace += endRaceHandler;

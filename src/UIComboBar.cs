@@ -6,9 +6,6 @@ public class UIComboBar : MonoBehaviour {
 	
 	private float comboTime;
 	
-	public UIComboBar() {
-	}
-	
 	private void OnEnable()
 	{
 		sprite = GetComponent<UISprite>();

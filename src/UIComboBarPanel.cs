@@ -12,9 +12,6 @@ public class UIComboBarPanel : MonoBehaviour {
 	
 	bool init;
 	
-	public UIComboBarPanel() {
-	}
-	
 	private void OnEnable()
 	{
 		if(!init)

@@ -7,9 +7,6 @@ public class UIComboNumber : MonoBehaviour {
 	private TweenScale tween;
 	
 	
-	public UIComboNumber() {
-	}
-	
 	void OnEnable()
 	{
 		label = GetComponent<UILabel>();

@@ -3,9 +3,6 @@ using UnityEngine;
 public class UIContinueRace : MonoBehaviour {
 	
 	
-	public UIContinueRace() {
-	}
-	
 	private void OnClick()
 	{
 		if( Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android )

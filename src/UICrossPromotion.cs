@@ -3,10 +3,6 @@ using UnityEngine;
 public class UICrossPromotion : MonoBehaviour
 {
 
-	public UICrossPromotion()
-	{
-	}
-	
 	//For Tracking
 	public void OnClick ()
 	{

@@ -5,9 +5,6 @@ public class UIDistanceBar : MonoBehaviour {
 	
 	private UISprite sprite;
 	
-	public UIDistanceBar() {
-	}
-	
 	private void Awake()
 	{
 		sprite = GetComponent<UISprite>();

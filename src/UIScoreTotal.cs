@@ -18,7 +18,7 @@ public class UIScoreTotal : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 		int score = Mathf.CeilToInt(GameplayData.TotalMeters);
 		int scoreUI = 0;
-		int incScore = Mathf.CeilToInt((float)(score/20)); 
+		int incScore = score/20; 
 		if(incScore == 0){
 			incScore = 1;
 		}

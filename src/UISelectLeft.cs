@@ -14,7 +14,7 @@ public class UISelectLeft : MonoBehaviour {
 	}
 	
 	private void focusPlayerHandler(object sender, FocusPlayerEventArgs e){
-		sp.enabled = e.FocusedPlayer == 0 ? false : true;
+		sp.enabled = e.FocusedPlayer != 0;
 	}
 	
 	private void OnClick(){

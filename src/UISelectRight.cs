@@ -14,7 +14,7 @@ public class UISelectRight : MonoBehaviour {
 	}
 	
 	private void focusPlayerHandler(object sender, FocusPlayerEventArgs e){
-		sp.enabled = e.FocusedPlayer == CoreConfig.Instance.players.Count - 1 ? false : true;
+		sp.enabled = e.FocusedPlayer != CoreConfig.Instance.players.Count - 1;
 	}
 	
 	private void OnClick(){

@@ -5,9 +5,6 @@ public class WheelGameplay : MonoBehaviour
     public Rigidbody characterRigidbody;
     private Vector3 right = Vector3.right;
 
-    public WheelGameplay()
-    {
-    }
     private void Update()
     {
         if (GameplayData.Playing)

@@ -8,10 +8,6 @@ public class WheelSelection : MonoBehaviour
     private float selectionSpeed;
     private float selectionSpeedDefault = 20f;
 
-    public WheelSelection()
-    {
-    }
-
     private void OnEnable()
     {
         initSelection();
